@@ -94,7 +94,7 @@ namespace Alvotro.DoPE
             EdcList UniqueEdc = DeleteEdcCopies(EdcList);
             IntPtr ptr = ToPointer(UniqueEdc);
             DoPE.ERR ret = (DoPE.ERR)DoPE.InternalCloseAll(UniqueEdc.Count, ptr);
-            if (ret == DoPE.ERR.SUCCESS)
+            if (ret == DoPE.ERR.NOERROR)
             {
                 // Walks the original list, duplicates included, so every Edc that shared a closed
                 // handle loses its handle and link info. After a failed close, every Edc is left

@@ -51,6 +51,12 @@ namespace Alvotro.DoPE
         }
 
         // Overloaded constructor
+        public DoPEException(string errorMessage, ERR error)
+            : this(errorMessage, error, null)
+        {
+        }
+
+        // Overloaded constructor
         public DoPEException(string errorMessage, Exception innerException) 
             : base(errorMessage, innerException)
         {
