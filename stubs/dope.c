@@ -31,7 +31,7 @@
 #define ERR_NOTOPEN 0x800C
 
 #define NDEV 2
-#define NLINK 64
+#define NLINK 32
 #define NSEN 16
 #define NMACH 9
 #define QLEN 256
@@ -54,10 +54,38 @@ typedef struct {
 typedef struct {
     int id;
     int linked;                     /* handle of the open link, 0 when closed */
+    int16_t sel;                    /* machine whose user scale the data use */
     GeneralData general;
     Machine machine[NMACH];
     InternalUserScale scale[NMACH];
 } Device;
+
+/* the kinds of command that run over time */
+enum { MV_NONE, MV_POS, MV_FMOVE, MV_CYCLE, MV_OFFSC };
+
+/* A motion command as issued; a block holds these until it is executed. */
+typedef struct {
+    int kind;
+    int ctrl;
+    double speed, dest;
+    int16_t tan;
+    int dctrl;                      /* control named in OnPosMsg.DControl */
+    int lmode;                      /* PosExt limit: LIMITMODE, 2 = none */
+    double limit;
+    int tctrl;                      /* Trig: trigger control, -1 = none */
+    double trigger;
+    double speed1, dest1, speed2, dest2;
+    int cycles;                     /* Cycle: cycles to run */
+} Cmd;
+
+#define NBLOCK 64
+#define NCHECK 10
+
+typedef struct {
+    int on;
+    int16_t sensor, mode, action, ctrl, tan;
+    double limit, speed, dest;
+} Check;
 
 typedef struct {
     intptr_t hdl;                   /* 0: slot free */
@@ -67,6 +95,39 @@ typedef struct {
     Msg queue[QLEN];
     int head, count;
     int16_t tan;
+
+    /* clock and motion */
+    double clock_base, t_ref, t_last;
+    double raw[NSEN];
+    Cmd mv;                         /* the running command, kind MV_NONE when idle */
+    double start;                   /* value of the moved sensor when the command started */
+    int phase, cycles;              /* Cycle: phase 0 to dest1, 1 to dest2, 2 to dest */
+    int lpos_sent, tpos_sent;
+    double halt_at;                 /* HaltW: clock at which the move stops, < 0 none */
+    int active_ctrl, drive_on, ctrl_on;
+    double speed_limit[NSEN];
+    int sft_on[NSEN];
+    double speed_time_base;
+
+    /* data */
+    double basic_tare[NSEN], tare[NSEN], filter[NSEN];
+    double rate;
+    int transmit, block_size;
+    int peak_sensor[NSEN], peak_mode[NSEN];   /* per data address */
+    double peak[NSEN];
+    int16_t upper_limits, lower_limits, upper_sft, lower_sft;
+    double lim[NSEN][4];
+    int lim_on[NSEN], limit_io;
+    Check check[NCHECK];
+
+    /* controller settings, [high pressure][ctrl] */
+    double pid[2][NSEN][8];         /* PosP, PosI, PosD, SpeedP, SpeedI, SpeedD, SpeedFFP, PosDelay */
+    CtrlParameter cp[NSEN];
+    int high_pressure;
+
+    /* blocks */
+    int in_header, block_cycles, nblock, npending, next_pending, pending_cycles;
+    Cmd block[NBLOCK], pending[NBLOCK];
 } Link;
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
@@ -75,6 +136,13 @@ static Link links[NLINK];
 static intptr_t last_hdl;
 static int ignore_nic;
 static int initialized;
+
+static double now(void)
+{
+    struct timespec ts;
+    clock_gettime(CLOCK_MONOTONIC, &ts);
+    return ts.tv_sec + ts.tv_nsec / 1e9;
+}
 
 static void put_name(uint16_t *dst, int len, const char *src)
 {
@@ -174,6 +242,10 @@ static int open_device(Device *dev, void **hdl)
     memset(&links[i], 0, sizeof(Link));
     links[i].hdl = ++last_hdl;
     links[i].dev = dev;
+    links[i].t_ref = links[i].t_last = now();
+    links[i].halt_at = -1;
+    links[i].rate = 0.01;
+    links[i].block_size = 1;
     dev->linked = (int)links[i].hdl;
     post(&links[i], H_LINE, 1 /* ONLINE */, NULL, 0);
     *hdl = (void *)links[i].hdl;
@@ -392,11 +464,18 @@ EXPORT int DoPESetOnSynchronizeDataOverflowHdlr(void *Hdlr, void *Parameter)
     return NOERROR;
 }
 
-/* Delivers the link's queued messages, in order, to the handlers registered for it. */
+static void advance(Link *l);
+static void fill_data(Link *l, Data *d);
+
+/* Delivers the link's queued messages, in order, to the handlers registered for it; with data
+   transmission on, one OnDataBlock of the set size follows. */
 EXPORT int DoPEThreadPollHdlr(void *DoPEHdl)
 {
     Link *l;
     Msg *msgs;
+    OnData *block = NULL;
+    InternalOnDataBlock ib;
+    void *block_hdlr = NULL, *block_par = NULL;
     int n, i;
     pthread_mutex_lock(&lock);
     l = find_link(DoPEHdl);
@@ -404,12 +483,25 @@ EXPORT int DoPEThreadPollHdlr(void *DoPEHdl)
         pthread_mutex_unlock(&lock);
         return ERR_HANDLE;
     }
+    advance(l);
     n = l->count;
     msgs = malloc(sizeof(Msg) * (n ? n : 1));
     for (i = 0; i < n; i++)
         msgs[i] = l->queue[(l->head + i) % QLEN];
     l->head = (l->head + n) % QLEN;
     l->count = 0;
+    if (l->transmit && l->hdlr[H_DATABLOCK]) {
+        block_hdlr = l->hdlr[H_DATABLOCK];
+        block_par = l->par[H_DATABLOCK];
+        block = calloc(l->block_size, sizeof(OnData));
+        for (i = 0; i < l->block_size; i++) {
+            fill_data(l, &block[i].Data);
+            block[i].Data.Time -= (l->block_size - 1 - i) * l->rate;
+        }
+        memset(&ib, 0, sizeof(ib));
+        ib.nData = l->block_size;
+        ib.Data = block;
+    }
     pthread_mutex_unlock(&lock);
 
     for (i = 0; i < n; i++) {
@@ -426,6 +518,1073 @@ EXPORT int DoPEThreadPollHdlr(void *DoPEHdl)
         else
             ((MsgHdlr)h)(DoPEHdl, msgs[i].body, par);
     }
+    if (block)
+        ((MsgHdlr)block_hdlr)(DoPEHdl, &ib, block_par);
+    free(block);
     free(msgs);
     return NOERROR;
+}
+
+/* ---- clock, data and motion (all under the lock) ---- */
+
+#define LINK_OR_FAIL(h) \
+    Link *l; \
+    pthread_mutex_lock(&lock); \
+    l = find_link(h); \
+    if (l == NULL) { \
+        pthread_mutex_unlock(&lock); \
+        return ERR_HANDLE; \
+    } \
+    advance(l)
+#define DONE(e) do { pthread_mutex_unlock(&lock); return (e); } while (0)
+#define BAD_SENSOR(s) ((s) < 0 || (s) >= NSEN)
+
+/* CtrlState1 and CtrlState2 bits */
+#define CTRL1_HALT 0x0010
+#define CTRL1_DOWN 0x0020
+#define CTRL1_UP 0x0040
+#define CTRL1_MOVE 0x0080
+#define CTRL1_READY 0x0100
+#define CTRL2_CYCLES_ACTIVE 0x0400
+#define CTRL2_HIGH_PRESSURE 0x0800
+
+enum { EV_TARGET, EV_SFT_UP, EV_SFT_LOW, EV_LIMIT, EV_TRIGGER, EV_CHECK, EV_HALT };
+
+static void advance(Link *l);
+
+static double link_clock(Link *l, double real)
+{
+    return l->clock_base + real - l->t_ref;
+}
+
+static double user_scale(Link *l, int s)
+{
+    return l->dev->scale[l->dev->sel].Scale[s];
+}
+
+/* A sensor's value in the data: (raw - basic tare - tare) x user scale. */
+static double value(Link *l, int s)
+{
+    return (l->raw[s] - l->basic_tare[s] - l->tare[s]) * user_scale(l, s);
+}
+
+/* The raw reading at which sensor s shows v in the data. */
+static double to_raw(Link *l, int s, double v)
+{
+    double us = user_scale(l, s);
+    return (us != 0 ? v / us : v) + l->basic_tare[s] + l->tare[s];
+}
+
+static void update_peaks(Link *l)
+{
+    int a;
+    for (a = 0; a < NSEN; a++) {
+        double v;
+        if (l->peak_mode[a] == 0)
+            continue;
+        v = value(l, l->peak_sensor[a]);
+        if ((l->peak_mode[a] == 1 && v < l->peak[a]) || (l->peak_mode[a] == 2 && v > l->peak[a]))
+            l->peak[a] = v;
+    }
+}
+
+static void fill_data(Link *l, Data *d)
+{
+    int s, moving = l->mv.kind != MV_NONE;
+    memset(d, 0, sizeof(*d));
+    for (s = 0; s < NSEN; s++)
+        d->Sensor[s] = l->peak_mode[s] ? l->peak[s] : value(l, s);
+    d->Time = link_clock(l, l->t_last);
+    d->Cycles = l->cycles;
+    d->BlockCycles = l->block_cycles;
+    d->BlockLine = l->next_pending;
+    d->ActiveCtrl = (int16_t)l->active_ctrl;
+    d->Feedback = value(l, l->active_ctrl);
+    d->Command = moving && l->mv.kind == MV_POS ? l->mv.dest : d->Feedback;
+    d->CtrlState1 = (int16_t)((l->drive_on ? CTRL1_READY : 0) | (moving ? CTRL1_MOVE : CTRL1_HALT));
+    d->CtrlState2 = (int16_t)((l->mv.kind == MV_CYCLE ? CTRL2_CYCLES_ACTIVE : 0) |
+                              (l->high_pressure ? CTRL2_HIGH_PRESSURE : 0));
+    d->UpperLimits = l->upper_limits;
+    d->LowerLimits = l->lower_limits;
+    d->UpperSft = l->upper_sft;
+    d->LowerSft = l->lower_sft;
+}
+
+static void post_pos(Link *l, int kind, double clock, int reached)
+{
+    OnPosMsg m;
+    memset(&m, 0, sizeof(m));
+    m.internReached = (int16_t)reached;
+    m.Time = clock;
+    m.Control = (int16_t)l->mv.ctrl;
+    m.Position = value(l, l->mv.ctrl);
+    m.DControl = (int16_t)l->mv.dctrl;
+    m.Destination = l->mv.dest;
+    m.usTAN = l->mv.tan;
+    post(l, kind, 0, &m, sizeof(m));
+}
+
+/* Starts a command now. */
+static void start(Link *l, const Cmd *c)
+{
+    l->mv = *c;
+    l->start = value(l, c->ctrl);
+    if (c->lmode == 1)
+        l->mv.limit += l->start;
+    l->phase = c->kind == MV_CYCLE && c->cycles <= 0 ? 2 : 0;
+    l->lpos_sent = l->tpos_sent = 0;
+    l->halt_at = -1;
+    l->active_ctrl = c->ctrl;
+}
+
+/* Issues a motion command: held while a block header is open, else started. */
+static int issue(Link *l, Cmd *c, int16_t *Tan)
+{
+    if (BAD_SENSOR(c->ctrl))
+        return ERR_PARAMETER;
+    c->tan = *Tan = ++l->tan;
+    if (l->in_header) {
+        if (l->nblock < NBLOCK)
+            l->block[l->nblock++] = *c;
+        return NOERROR;
+    }
+    l->npending = l->next_pending = 0;
+    start(l, c);
+    return NOERROR;
+}
+
+static int start_pending(Link *l)
+{
+    if (l->next_pending >= l->npending && l->pending_cycles > 1) {
+        l->pending_cycles--;
+        l->block_cycles++;
+        l->next_pending = 0;
+    }
+    if (l->next_pending >= l->npending)
+        return 0;
+    start(l, &l->pending[l->next_pending++]);
+    return 1;
+}
+
+static void stop(Link *l)
+{
+    l->mv.kind = MV_NONE;
+    l->npending = l->next_pending = l->pending_cycles = 0;
+    l->halt_at = -1;
+}
+
+static void fire_check(Link *l, int k, double clock)
+{
+    Check *c = &l->check[k];
+    OnCheckMsg m;
+    Cmd cmd;
+    memset(&m, 0, sizeof(m));
+    m.internAction = c->action != 6 /* NOACTION */;
+    m.Time = clock;
+    m.CheckId = k;
+    m.Position = value(l, c->sensor);
+    m.SensorNo = c->sensor;
+    m.usTAN = c->tan;
+    post(l, H_CHECK, 0, &m, sizeof(m));
+    c->on = 0;
+    memset(&cmd, 0, sizeof(cmd));
+    cmd.ctrl = cmd.dctrl = c->ctrl;
+    cmd.speed = c->speed;
+    cmd.lmode = 2;
+    cmd.tctrl = -1;
+    cmd.tan = c->tan;
+    switch (c->action) {
+    case 6:                         /* NOACTION */
+        break;
+    case 2: case 3:                 /* POS, POS_A: Ctrl to Destination */
+        cmd.kind = MV_POS;
+        cmd.dest = c->dest;
+        stop(l);
+        start(l, &cmd);
+        break;
+    case 9: case 10:                /* UP, DOWN */
+        cmd.kind = MV_FMOVE;
+        cmd.dest = c->action == 9 ? 1e300 : -1e300;
+        stop(l);
+        start(l, &cmd);
+        break;
+    case 11:                        /* DRIVE_OFF */
+        l->drive_on = 0;
+        stop(l);
+        break;
+    default:                        /* the halts */
+        stop(l);
+        break;
+    }
+}
+
+static int check_holds(Link *l, Check *c)
+{
+    double v = value(l, c->sensor);
+    switch (c->mode) {
+    case 0: return v < c->limit;                  /* BELOW */
+    case 1: return v > c->limit;                  /* ABOVE */
+    case 4: return fabs(v) > c->limit;            /* ABS_MAX */
+    case 5: return fabs(v) < c->limit;            /* ABS_MIN */
+    default: return 0;
+    }
+}
+
+/* Checks and limit values that hold now. */
+static void eval_levels(Link *l, double clock)
+{
+    int k, s;
+    for (k = 0; k < NCHECK; k++)
+        if (l->check[k].on && check_holds(l, &l->check[k]))
+            fire_check(l, k, clock);
+    for (s = 0; s < NSEN; s++) {
+        double v = value(l, s);
+        int16_t bit = (int16_t)(1 << s);
+        if (!l->lim_on[s])
+            continue;
+        if (v >= l->lim[s][0])
+            l->upper_limits |= bit;
+        else if (v <= l->lim[s][1])
+            l->upper_limits &= ~bit;
+        if (v <= l->lim[s][3])
+            l->lower_limits |= bit;
+        else if (v >= l->lim[s][2])
+            l->lower_limits &= ~bit;
+    }
+}
+
+/* Raw target of the running command's present phase. */
+static double target(Link *l, double *speed)
+{
+    Cmd *c = &l->mv;
+    double dest = c->dest;
+    *speed = c->speed;
+    if (c->kind == MV_CYCLE && l->phase == 0) {
+        dest = c->dest1;
+        *speed = c->speed1;
+    } else if (c->kind == MV_CYCLE && l->phase == 1) {
+        dest = c->dest2;
+        *speed = c->speed2;
+    }
+    if (l->speed_limit[c->ctrl] > 0 && *speed > l->speed_limit[c->ctrl])
+        *speed = l->speed_limit[c->ctrl];
+    *speed = fabs(*speed / user_scale(l, c->ctrl));
+    return c->kind == MV_FMOVE ? dest : to_raw(l, c->ctrl, dest);
+}
+
+/* Time until the moving sensor, at x going dir at speed, reaches the raw point p (or INFINITY). */
+static double time_to(double x, double dir, double speed, double p)
+{
+    double d = (p - x) * dir;
+    if (d < 0 || speed <= 0)
+        return INFINITY;
+    return d / speed;
+}
+
+static void on_event(Link *l, int ev, int k, double clock)
+{
+    Cmd *c = &l->mv;
+    int s = c->ctrl;
+    switch (ev) {
+    case EV_TARGET:
+        if (c->kind == MV_CYCLE && l->phase == 0) {
+            l->phase = 1;
+        } else if (c->kind == MV_CYCLE && l->phase == 1) {
+            l->cycles++;
+            l->phase = --c->cycles > 0 ? 0 : 2;
+        } else if (c->kind == MV_OFFSC) {
+            OnOffsCMsg m;
+            memset(&m, 0, sizeof(m));
+            m.Time = clock;
+            m.Offset = c->dest - l->start;
+            m.usTAN = c->tan;
+            post(l, H_OFFSC, 0, &m, sizeof(m));
+            c->kind = MV_NONE;
+        } else {
+            post_pos(l, H_POS, clock, 1);
+            c->kind = MV_NONE;
+        }
+        break;
+    case EV_SFT_UP:
+    case EV_SFT_LOW: {
+        OnSftMsg m;
+        memset(&m, 0, sizeof(m));
+        m.Upper = ev == EV_SFT_UP;
+        m.Time = clock;
+        m.Control = (int16_t)s;
+        m.Position = value(l, s);
+        m.usTAN = c->tan;
+        post(l, H_SFT, 0, &m, sizeof(m));
+        if (ev == EV_SFT_UP)
+            l->upper_sft |= (int16_t)(1 << s);
+        else
+            l->lower_sft |= (int16_t)(1 << s);
+        stop(l);
+        break;
+    }
+    case EV_LIMIT:
+        l->lpos_sent = 1;
+        post_pos(l, H_LPOS, clock, 1);
+        break;
+    case EV_TRIGGER:
+        l->tpos_sent = 1;
+        post_pos(l, H_TPOS, clock, 1);
+        break;
+    case EV_CHECK:
+        fire_check(l, k, clock);
+        break;
+    case EV_HALT:
+        stop(l);
+        break;
+    }
+}
+
+/* Runs the link's motion up to the present, event by event. */
+static void advance(Link *l)
+{
+    double t = now(), left = t - l->t_last;
+    int guard;
+    l->t_last = t;
+    eval_levels(l, link_clock(l, t - left));
+    for (guard = 0; guard < 100000; guard++) {
+        Cmd *c = &l->mv;
+        double speed, p, x, dir, tt, te, clock = link_clock(l, t - left);
+        int s, ev = EV_TARGET, k = -1, i;
+        if (c->kind == MV_NONE && !start_pending(l))
+            break;
+        s = c->ctrl;
+        x = l->raw[s];
+        p = target(l, &speed);
+        dir = p >= x ? 1 : -1;
+        tt = fabs(p - x) / (speed > 0 ? speed : 1e-300);
+        if (l->sft_on[s]) {
+            double up = to_raw(l, s, l->cp[s].UpperSoftEnd), low = to_raw(l, s, l->cp[s].LowerSoftEnd);
+            if (l->cp[s].SoftEndReaktion == 1 && p > up && (te = time_to(x, dir, speed, up)) <= tt) {
+                tt = te;
+                ev = EV_SFT_UP;
+            }
+            if (l->cp[s].SoftEndReaktion == 1 && p < low && (te = time_to(x, dir, speed, low)) <= tt) {
+                tt = te;
+                ev = EV_SFT_LOW;
+            }
+        }
+        if ((c->lmode == 0 || c->lmode == 1) && !l->lpos_sent &&
+            (te = time_to(x, dir, speed, to_raw(l, s, c->limit))) < tt) {
+            tt = te;
+            ev = EV_LIMIT;
+        }
+        if (c->tctrl == s && !l->tpos_sent &&
+            (te = time_to(x, dir, speed, to_raw(l, s, c->trigger))) < tt) {
+            tt = te;
+            ev = EV_TRIGGER;
+        }
+        for (i = 0; i < NCHECK; i++) {
+            Check *ck = &l->check[i];
+            if (!ck->on || ck->sensor != s || ck->mode > 1 || (ck->mode == 1) != (dir > 0))
+                continue;
+            te = time_to(x, dir, speed, to_raw(l, s, ck->limit));
+            if (te < tt) {
+                tt = te;
+                ev = EV_CHECK;
+                k = i;
+            }
+        }
+        if (l->halt_at >= 0 && (te = l->halt_at - clock) < tt) {
+            tt = te < 0 ? 0 : te;
+            ev = EV_HALT;
+        }
+        if (tt > left) {
+            l->raw[s] += dir * speed * left;
+            update_peaks(l);
+            break;
+        }
+        l->raw[s] = ev == EV_TARGET ? p : x + dir * speed * tt;
+        left -= tt;
+        update_peaks(l);
+        on_event(l, ev, k, link_clock(l, t - left));
+    }
+    eval_levels(l, link_clock(l, t));
+}
+
+/* ---- data ---- */
+
+EXPORT int DoPECurrentData(void *DoPEHdl, Data *Sample)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    fill_data(l, Sample);
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESetTime(void *DoPEHdl, int16_t Mode, double Time)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->clock_base = Time;
+    l->t_ref = l->t_last;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEFilterTime(void *DoPEHdl, int16_t SensorNo, double FilterTime)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(SensorNo) || FilterTime < 0)
+        DONE(ERR_PARAMETER);
+    l->filter[SensorNo] = FilterTime;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESetDataTransmissionRate(void *DoPEHdl, double Refresh)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (Refresh <= 0)
+        DONE(ERR_PARAMETER);
+    l->rate = Refresh;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPETransmitData(void *DoPEHdl, int16_t Enable)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->transmit = Enable != 0;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESetOnDataBlockSize(void *DoPEHdl, int Refresh)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (Refresh < 1)
+        DONE(ERR_PARAMETER);
+    l->block_size = Refresh;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEGetOnDataBlockSize(void *DoPEHdl, int *Refresh)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    *Refresh = l->block_size;
+    DONE(NOERROR);
+}
+
+/* ---- motion ---- */
+
+static Cmd new_cmd(int kind, int16_t ctrl, double speed, double dest)
+{
+    Cmd c;
+    memset(&c, 0, sizeof(c));
+    c.kind = kind;
+    c.ctrl = c.dctrl = ctrl;
+    c.speed = speed;
+    c.dest = dest;
+    c.lmode = 2;
+    c.tctrl = -1;
+    return c;
+}
+
+static int move_cmd(void *DoPEHdl, Cmd c, int16_t *Tan)
+{
+    int err;
+    LINK_OR_FAIL(DoPEHdl);
+    err = issue(l, &c, Tan);
+    DONE(err);
+}
+
+EXPORT int DoPEOn(void *DoPEHdl)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->drive_on = 1;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEOff(void *DoPEHdl)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    stop(l);
+    l->drive_on = 0;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEEmergencyMove(void *DoPEHdl, int16_t State)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (State)
+        stop(l);
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEEmergencyOff(void *DoPEHdl, int16_t Status)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (Status) {
+        stop(l);
+        l->drive_on = 0;
+    }
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESetCtrl(void *DoPEHdl, int Enable, int16_t *Tan)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->ctrl_on = Enable != 0;
+    *Tan = ++l->tan;
+    DONE(NOERROR);
+}
+
+/* Halts the move on MoveCtrl (-1: every move) after Delay seconds. */
+static int halt(void *DoPEHdl, int MoveCtrl, double Delay, int16_t *Tan)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    *Tan = ++l->tan;
+    if (l->mv.kind != MV_NONE && (MoveCtrl < 0 || l->mv.ctrl == MoveCtrl)) {
+        if (Delay > 0)
+            l->halt_at = link_clock(l, l->t_last) + Delay;
+        else
+            stop(l);
+    }
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEHalt(void *DoPEHdl, int16_t MoveCtrl, int16_t *Tan)
+{
+    return halt(DoPEHdl, MoveCtrl, 0, Tan);
+}
+
+EXPORT int DoPEHalt_A(void *DoPEHdl, int16_t MoveCtrl, double Dec, int16_t *Tan)
+{
+    return halt(DoPEHdl, MoveCtrl, 0, Tan);
+}
+
+EXPORT int DoPEHaltW(void *DoPEHdl, int16_t MoveCtrl, double Delay, int16_t *Tan)
+{
+    return halt(DoPEHdl, MoveCtrl, Delay / 1000, Tan);
+}
+
+EXPORT int DoPEHaltW_A(void *DoPEHdl, int16_t MoveCtrl, double Dec, double Delay, int16_t *Tan)
+{
+    return halt(DoPEHdl, MoveCtrl, Delay / 1000, Tan);
+}
+
+EXPORT int DoPESHalt(void *DoPEHdl, int16_t *Tan)
+{
+    return halt(DoPEHdl, -1, 0, Tan);
+}
+
+EXPORT int DoPEFMove(void *DoPEHdl, int16_t Direction, int16_t MoveCtrl, double Speed, int16_t *Tan)
+{
+    if (Direction == 0)
+        return halt(DoPEHdl, MoveCtrl, 0, Tan);
+    return move_cmd(DoPEHdl, new_cmd(MV_FMOVE, MoveCtrl, Speed, Direction == 1 ? 1e300 : -1e300), Tan);
+}
+
+EXPORT int DoPEFMove_A(void *DoPEHdl, int16_t Direction, int16_t MoveCtrl, double Acc, double Speed, int16_t *Tan)
+{
+    return DoPEFMove(DoPEHdl, Direction, MoveCtrl, Speed, Tan);
+}
+
+EXPORT int DoPEPos(void *DoPEHdl, int16_t MoveCtrl, double Speed, double Destination, int16_t *Tan)
+{
+    return move_cmd(DoPEHdl, new_cmd(MV_POS, MoveCtrl, Speed, Destination), Tan);
+}
+
+EXPORT int DoPEPos_A(void *DoPEHdl, int16_t MoveCtrl, double Acc, double Speed, double Dec, double Destination, int16_t *Tan)
+{
+    return DoPEPos(DoPEHdl, MoveCtrl, Speed, Destination, Tan);
+}
+
+EXPORT int DoPEPosExt(void *DoPEHdl, int16_t MoveCtrl, double Speed, int16_t LimitMode, double Limit,
+                      int16_t DestinationCtrl, double Destination, int16_t DestinationMode, int16_t *Tan)
+{
+    Cmd c = new_cmd(MV_POS, MoveCtrl, Speed, Destination);
+    c.dctrl = DestinationCtrl;
+    c.lmode = LimitMode;
+    c.limit = Limit;
+    return move_cmd(DoPEHdl, c, Tan);
+}
+
+EXPORT int DoPEPosExt_A(void *DoPEHdl, int16_t MoveCtrl, double Acc, double Speed, double DecLimit, int16_t LimitMode,
+                        double Limit, int16_t DestinationCtrl, double DecDestination, double Destination,
+                        int16_t DestinationMode, int16_t *Tan)
+{
+    return DoPEPosExt(DoPEHdl, MoveCtrl, Speed, LimitMode, Limit, DestinationCtrl, Destination, DestinationMode, Tan);
+}
+
+EXPORT int DoPETrig(void *DoPEHdl, int16_t MoveCtrl, double Speed, double Limit, int16_t TriggerCtrl, double Trigger, int16_t *Tan)
+{
+    Cmd c = new_cmd(MV_POS, MoveCtrl, Speed, Limit);
+    c.tctrl = TriggerCtrl;
+    c.trigger = Trigger;
+    return move_cmd(DoPEHdl, c, Tan);
+}
+
+EXPORT int DoPETrig_A(void *DoPEHdl, int16_t MoveCtrl, double Acc, double Speed, double Dec, double Limit,
+                      int16_t TriggerCtrl, double Trigger, int16_t *Tan)
+{
+    return DoPETrig(DoPEHdl, MoveCtrl, Speed, Limit, TriggerCtrl, Trigger, Tan);
+}
+
+/* XpCont, Ext2Ctrl and FDPoti hand the control to another source; the position stays. */
+static int hand_over(void *DoPEHdl, int16_t MoveCtrl, int16_t *Tan)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(MoveCtrl))
+        DONE(ERR_PARAMETER);
+    stop(l);
+    l->active_ctrl = MoveCtrl;
+    *Tan = ++l->tan;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEXpCont(void *DoPEHdl, int16_t MoveCtrl, double Limit, int16_t *Tan)
+{
+    return hand_over(DoPEHdl, MoveCtrl, Tan);
+}
+
+EXPORT int DoPEExt2Ctrl(void *DoPEHdl, int16_t MoveCtrl, double OffsetCtrl, int16_t SensorNo, double OffsetSensor,
+                        int16_t Mode, double Scale, int16_t *Tan)
+{
+    if (BAD_SENSOR(SensorNo))
+        return ERR_PARAMETER;
+    return hand_over(DoPEHdl, MoveCtrl, Tan);
+}
+
+EXPORT int DoPEFDPoti(void *DoPEHdl, int16_t MoveCtrl, double MaxSpeed, int16_t SensorNo, int16_t DxTrigger,
+                      int16_t Mode, double Scale, int16_t *Tan)
+{
+    if (BAD_SENSOR(SensorNo))
+        return ERR_PARAMETER;
+    return hand_over(DoPEHdl, MoveCtrl, Tan);
+}
+
+EXPORT int DoPECycle(void *DoPEHdl, int16_t MoveCtrl, double Speed1, double Dest1, double Halt1, double Speed2,
+                     double Dest2, double Halt2, int Cycles, double Speed, double Destination, int16_t *Tan)
+{
+    Cmd c = new_cmd(MV_CYCLE, MoveCtrl, Speed, Destination);
+    c.speed1 = Speed1;
+    c.dest1 = Dest1;
+    c.speed2 = Speed2;
+    c.dest2 = Dest2;
+    c.cycles = Cycles;
+    return move_cmd(DoPEHdl, c, Tan);
+}
+
+/* Runs as a Cycle between Offset + Amplitude and Offset - Amplitude at the mean speed of the
+   waveform's frequency, HalfCycles / 2 times, then to Destination. */
+EXPORT int DoPEDynCycles(void *DoPEHdl, int16_t WaveForm, int16_t Modify, int16_t PeakCtrl, int16_t MoveCtrl,
+                         int16_t RelativeDestination, double SpeedToStart, double Offset, double Amplitude,
+                         double HaltAtPlusAmplitude, double HaltAtMinusAmplitude, double Frequency, int HalfCycles,
+                         double SpeedToDestination, double Destination, int16_t SweepFrequencyMode,
+                         double SweepEndFrequency, double SweepFrequencyTime, int SweepFrequencyCount,
+                         int16_t SweepOffsetMode, double SweepEndOffset, double SweepOffsetTime, int SweepOffsetCount,
+                         int16_t SweepAmplitudeMode, double SweepEndAmplitude, double SweepAmplitudeTime,
+                         int SweepAmplitudeCount, int16_t SuperpositionMode, double SuperpositionFrequency,
+                         double SuperpositionAmplitude, int16_t BimodalCtrlMode, int16_t BimodalCtrlSensor,
+                         double BimodalValue1, double BimodalValue2, double BimodalScale, int16_t *Tan)
+{
+    Cmd c = new_cmd(MV_CYCLE, MoveCtrl, SpeedToDestination, Destination);
+    if (Frequency <= 0 || Amplitude < 0)
+        return ERR_PARAMETER;
+    c.speed1 = c.speed2 = 4 * Amplitude * Frequency;
+    c.dest1 = Offset + Amplitude;
+    c.dest2 = Offset - Amplitude;
+    c.cycles = HalfCycles / 2;
+    return move_cmd(DoPEHdl, c, Tan);
+}
+
+EXPORT int DoPESetPeakCtrl(void *DoPEHdl, int16_t Cycles)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (l->mv.kind != MV_CYCLE)
+        DONE(ERR_PARAMETER);
+    l->mv.cycles = Cycles;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEOffsC(void *DoPEHdl, double Speed, double PosDiff, int16_t *Tan)
+{
+    int err;
+    Cmd c;
+    LINK_OR_FAIL(DoPEHdl);
+    c = new_cmd(MV_OFFSC, 0, Speed, value(l, 0) + PosDiff);
+    err = issue(l, &c, Tan);
+    DONE(err);
+}
+
+EXPORT int DoPESpeedLimit(void *DoPEHdl, int16_t Ctrl, double Speed)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(Ctrl) || Speed < 0)
+        DONE(ERR_PARAMETER);
+    l->speed_limit[Ctrl] = Speed;
+    l->cp[Ctrl].MaxSpeed = Speed;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEDefaultAcc(void *DoPEHdl, int16_t MoveCtrl, double Speed)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(MoveCtrl))
+        DONE(ERR_PARAMETER);
+    l->cp[MoveCtrl].Acceleration = Speed;
+    DONE(NOERROR);
+}
+
+/* ---- command blocks ---- */
+
+EXPORT int DoPEBlockHeader(void *DoPEHdl, int Cycles, int16_t ModeFlags)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->in_header = 1;
+    l->nblock = 0;
+    l->block_cycles = Cycles;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEBlockExecute(void *DoPEHdl, int16_t Operation, int16_t *Tan)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    *Tan = ++l->tan;
+    if (Operation == 1) {                   /* START */
+        stop(l);
+        memcpy(l->pending, l->block, sizeof(Cmd) * l->nblock);
+        l->npending = l->nblock;
+        l->pending_cycles = l->block_cycles > 0 ? l->block_cycles : 1;
+        l->block_cycles = 0;
+        advance(l);
+    }
+    l->in_header = 0;
+    l->nblock = 0;
+    DONE(NOERROR);
+}
+
+/* ---- tare ---- */
+
+static int tare_op(void *DoPEHdl, int16_t SensorNo, int basic, int op, double *v)
+{
+    double *t;
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(SensorNo))
+        DONE(ERR_PARAMETER);
+    t = basic ? &l->basic_tare[SensorNo] : &l->tare[SensorNo];
+    switch (op) {
+    case 0:                                 /* enable: take the current value */
+        *t = 0;
+        *t = *v != 0 ? l->raw[SensorNo] - l->basic_tare[SensorNo] - l->tare[SensorNo] : 0;
+        break;
+    case 1:                                 /* set value */
+        *t = *v;
+        break;
+    case 2: {                               /* set display: the data shows v */
+        double us = user_scale(l, SensorNo);
+        *t = 0;
+        *t = l->raw[SensorNo] - l->basic_tare[SensorNo] - l->tare[SensorNo] - (us != 0 ? *v / us : *v);
+        break;
+    }
+    default:                                /* get value */
+        *v = *t;
+        break;
+    }
+    eval_levels(l, link_clock(l, l->t_last));
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEBasicTare(void *DoPEHdl, int16_t SensorNo, int Enable)
+{
+    double v = Enable;
+    return tare_op(DoPEHdl, SensorNo, 1, 0, &v);
+}
+
+EXPORT int DoPEBasicTareSetValue(void *DoPEHdl, int16_t SensorNo, double Value)
+{
+    return tare_op(DoPEHdl, SensorNo, 1, 1, &Value);
+}
+
+EXPORT int DoPEBasicTareSetDisplay(void *DoPEHdl, int16_t SensorNo, double Value)
+{
+    return tare_op(DoPEHdl, SensorNo, 1, 2, &Value);
+}
+
+EXPORT int DoPEBasicTareGetValue(void *DoPEHdl, int16_t SensorNo, double *Value)
+{
+    return tare_op(DoPEHdl, SensorNo, 1, 3, Value);
+}
+
+EXPORT int DoPETare(void *DoPEHdl, int16_t SensorNo, int Enable)
+{
+    double v = Enable;
+    return tare_op(DoPEHdl, SensorNo, 0, 0, &v);
+}
+
+EXPORT int DoPETareSetValue(void *DoPEHdl, int16_t SensorNo, double Value)
+{
+    return tare_op(DoPEHdl, SensorNo, 0, 1, &Value);
+}
+
+EXPORT int DoPETareSetDisplay(void *DoPEHdl, int16_t SensorNo, double Value)
+{
+    return tare_op(DoPEHdl, SensorNo, 0, 2, &Value);
+}
+
+EXPORT int DoPETareGetValue(void *DoPEHdl, int16_t SensorNo, double *Value)
+{
+    return tare_op(DoPEHdl, SensorNo, 0, 3, Value);
+}
+
+/* Reference signals: the sensor's reference mark is where it stands now. */
+static int ref_signal(void *DoPEHdl, int16_t SensorNo, int tare, double Value, int16_t *Tan)
+{
+    OnRefSignalMsg m;
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(SensorNo))
+        DONE(ERR_PARAMETER);
+    if (tare)
+        l->tare[SensorNo] = l->raw[SensorNo] - l->basic_tare[SensorNo] - Value / user_scale(l, SensorNo);
+    memset(&m, 0, sizeof(m));
+    m.Time = link_clock(l, l->t_last);
+    m.SensorNo = SensorNo;
+    m.Position = value(l, SensorNo);
+    m.usTAN = *Tan = ++l->tan;
+    post(l, H_REFSIG, 0, &m, sizeof(m));
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESetRefSignalMode(void *DoPEHdl, int16_t SensorNo, int16_t Mode, int16_t *Tan)
+{
+    return ref_signal(DoPEHdl, SensorNo, 0, 0, Tan);
+}
+
+EXPORT int DoPESetRefSignalTare(void *DoPEHdl, int16_t SensorNo, int16_t Mode, double Value, int16_t *Tan)
+{
+    return ref_signal(DoPEHdl, SensorNo, 1, Value, Tan);
+}
+
+/* ---- checks and limit values ---- */
+
+EXPORT int DoPESetCheck(void *DoPEHdl, int16_t CheckId, int16_t SensorNo, double Limit, int16_t Mode, int16_t Action,
+                        int16_t Ctrl, double Acc, double Speed, double Dec, double Destination, int16_t *Tan)
+{
+    Check *c;
+    LINK_OR_FAIL(DoPEHdl);
+    if (CheckId < 0 || CheckId >= NCHECK || BAD_SENSOR(SensorNo) || BAD_SENSOR(Ctrl))
+        DONE(ERR_PARAMETER);
+    c = &l->check[CheckId];
+    c->on = 1;
+    c->sensor = SensorNo;
+    c->limit = Limit;
+    c->mode = Mode;
+    c->action = Action;
+    c->ctrl = Ctrl;
+    c->speed = Speed;
+    c->dest = Destination;
+    c->tan = *Tan = ++l->tan;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEClrCheck(void *DoPEHdl, int16_t CheckId)
+{
+    int k;
+    LINK_OR_FAIL(DoPEHdl);
+    for (k = 0; k < NCHECK; k++)
+        if (k == CheckId || CheckId == -1 /* ID_ALL */)
+            l->check[k].on = 0;
+    DONE(CheckId == -1 || (CheckId >= 0 && CheckId < NCHECK) ? NOERROR : ERR_PARAMETER);
+}
+
+EXPORT int DoPESetCheckLimit(void *DoPEHdl, int16_t SensorNo, double UprLimitSet, double UprLimitReset,
+                             double LwrLimitReset, double LwrLimitSet)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(SensorNo) || UprLimitReset > UprLimitSet || LwrLimitReset < LwrLimitSet)
+        DONE(ERR_PARAMETER);
+    l->lim[SensorNo][0] = UprLimitSet;
+    l->lim[SensorNo][1] = UprLimitReset;
+    l->lim[SensorNo][2] = LwrLimitReset;
+    l->lim[SensorNo][3] = LwrLimitSet;
+    l->lim_on[SensorNo] = 1;
+    eval_levels(l, link_clock(l, l->t_last));
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEClrCheckLimit(void *DoPEHdl)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    memset(l->lim_on, 0, sizeof(l->lim_on));
+    l->upper_limits = l->lower_limits = 0;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESetCheckLimitIO(void *DoPEHdl, int16_t Value)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->limit_io = Value;
+    DONE(NOERROR);
+}
+
+/* ---- peak values ---- */
+
+EXPORT int DoPEConfPeakValue(void *DoPEHdl, int16_t SensorNo, int16_t DataAddress, int16_t Mode)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(SensorNo) || BAD_SENSOR(DataAddress) || Mode < 0 || Mode > 2)
+        DONE(ERR_PARAMETER);
+    l->peak_sensor[DataAddress] = SensorNo;
+    l->peak_mode[DataAddress] = Mode;
+    l->peak[DataAddress] = value(l, SensorNo);
+    DONE(NOERROR);
+}
+
+/* ---- controller settings ---- */
+
+static int pid(void *DoPEHdl, int16_t MoveCtrl, int hp, int first, int n, double *v, int write)
+{
+    int i;
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(MoveCtrl))
+        DONE(ERR_PARAMETER);
+    if (hp < 0)
+        hp = l->high_pressure;
+    for (i = 0; i < n; i++) {
+        if (write)
+            l->pid[hp != 0][MoveCtrl][first + i] = v[i];
+        else
+            v[i] = l->pid[hp != 0][MoveCtrl][first + i];
+    }
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEPosPID(void *DoPEHdl, int16_t MoveCtrl, double PosP, double PosI, double PosD)
+{
+    double v[3] = { PosP, PosI, PosD };
+    return pid(DoPEHdl, MoveCtrl, -1, 0, 3, v, 1);
+}
+
+EXPORT int DoPEWrPosPID(void *DoPEHdl, int16_t MoveCtrl, uint32_t HighPressure, double PosP, double PosI, double PosD)
+{
+    double v[3] = { PosP, PosI, PosD };
+    return pid(DoPEHdl, MoveCtrl, HighPressure != 0, 0, 3, v, 1);
+}
+
+EXPORT int DoPERdPosPID(void *DoPEHdl, int16_t MoveCtrl, uint32_t HighPressure, double *PosP, double *PosI, double *PosD)
+{
+    double v[3] = { *PosP, *PosI, *PosD };
+    int err = pid(DoPEHdl, MoveCtrl, HighPressure != 0, 0, 3, v, 0);
+    *PosP = v[0];
+    *PosI = v[1];
+    *PosD = v[2];
+    return err;
+}
+
+EXPORT int DoPESpeedPID(void *DoPEHdl, int16_t MoveCtrl, double SpeedP, double SpeedI, double SpeedD)
+{
+    double v[3] = { SpeedP, SpeedI, SpeedD };
+    return pid(DoPEHdl, MoveCtrl, -1, 3, 3, v, 1);
+}
+
+EXPORT int DoPEWrSpeedPID(void *DoPEHdl, int16_t MoveCtrl, uint32_t HighPressure, double SpeedP, double SpeedI, double SpeedD)
+{
+    double v[3] = { SpeedP, SpeedI, SpeedD };
+    return pid(DoPEHdl, MoveCtrl, HighPressure != 0, 3, 3, v, 1);
+}
+
+EXPORT int DoPERdSpeedPID(void *DoPEHdl, int16_t MoveCtrl, uint32_t HighPressure, double *SpeedP, double *SpeedI, double *SpeedD)
+{
+    double v[3] = { *SpeedP, *SpeedI, *SpeedD };
+    int err = pid(DoPEHdl, MoveCtrl, HighPressure != 0, 3, 3, v, 0);
+    *SpeedP = v[0];
+    *SpeedI = v[1];
+    *SpeedD = v[2];
+    return err;
+}
+
+EXPORT int DoPEFeedForward(void *DoPEHdl, int16_t MoveCtrl, double SpeedFFP, double PosDelay)
+{
+    double v[2] = { SpeedFFP, PosDelay };
+    return pid(DoPEHdl, MoveCtrl, -1, 6, 2, v, 1);
+}
+
+EXPORT int DoPEWrFeedForward(void *DoPEHdl, int16_t MoveCtrl, uint32_t HighPressure, double SpeedFFP, double PosDelay)
+{
+    double v[2] = { SpeedFFP, PosDelay };
+    return pid(DoPEHdl, MoveCtrl, HighPressure != 0, 6, 2, v, 1);
+}
+
+EXPORT int DoPERdFeedForward(void *DoPEHdl, int16_t MoveCtrl, uint32_t HighPressure, double *SpeedFFP, double *PosDelay)
+{
+    double v[2] = { *SpeedFFP, *PosDelay };
+    int err = pid(DoPEHdl, MoveCtrl, HighPressure != 0, 6, 2, v, 0);
+    *SpeedFFP = v[0];
+    *PosDelay = v[1];
+    return err;
+}
+
+EXPORT int DoPERdCtrlParameter(void *DoPEHdl, int16_t MoveCtrl, CtrlParameter *Parameter)
+{
+    double *p;
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(MoveCtrl))
+        DONE(ERR_PARAMETER);
+    *Parameter = l->cp[MoveCtrl];
+    p = l->pid[l->high_pressure][MoveCtrl];
+    Parameter->PosP = p[0];
+    Parameter->PosI = p[1];
+    Parameter->PosD = p[2];
+    Parameter->SpeedP = p[3];
+    Parameter->SpeedI = p[4];
+    Parameter->SpeedD = p[5];
+    Parameter->SpeedFFP = p[6];
+    Parameter->PosDelay = p[7];
+    DONE(NOERROR);
+}
+
+/* Settings kept in the control's CtrlParameter. */
+#define CTRL_SETTING(MoveCtrl, assignments) \
+    LINK_OR_FAIL(DoPEHdl); \
+    if (BAD_SENSOR(MoveCtrl)) \
+        DONE(ERR_PARAMETER); \
+    { CtrlParameter *cp = &l->cp[MoveCtrl]; assignments } \
+    DONE(NOERROR)
+
+EXPORT int DoPEOptimizeFeedForward(void *DoPEHdl, int16_t MoveCtrl, int16_t Mode, double Offset, double Amplitude,
+                                   double Frequency, int16_t *Tan)
+{
+    CTRL_SETTING(MoveCtrl, (void)cp; *Tan = ++l->tan;);
+}
+
+EXPORT int DoPEDestWnd(void *DoPEHdl, int16_t MoveCtrl, double WndSize, double WndTime)
+{
+    CTRL_SETTING(MoveCtrl, cp->DestinationWnd = WndSize; cp->DestinationTime = WndTime;);
+}
+
+EXPORT int DoPESft(void *DoPEHdl, int16_t MoveCtrl, double UpperSft, double LowerSft, int16_t Reaction)
+{
+    if (UpperSft < LowerSft)
+        return ERR_PARAMETER;
+    CTRL_SETTING(MoveCtrl, cp->UpperSoftEnd = UpperSft; cp->LowerSoftEnd = LowerSft;
+                 cp->SoftEndReaktion = Reaction; l->sft_on[MoveCtrl] = 1;);
+}
+
+EXPORT int DoPECtrlDeviation(void *DoPEHdl, int16_t MoveCtrl, double Deviation, int16_t Reaction)
+{
+    CTRL_SETTING(MoveCtrl, cp->Deviation = Deviation; cp->DevReaction = Reaction;);
+}
+
+EXPORT int DoPESetDither(void *DoPEHdl, int16_t MoveCtrl, double Frequency, double Amplitude)
+{
+    CTRL_SETTING(MoveCtrl, cp->DitherFrequency = Frequency; cp->DitherAmplitude = Amplitude;);
+}
+
+EXPORT int DoPEDeadbandCtrl(void *DoPEHdl, int16_t MoveCtrl, double Deadband, int16_t PercentP)
+{
+    CTRL_SETTING(MoveCtrl, cp->Deadband = Deadband; cp->PercentP = PercentP;);
+}
+
+EXPORT int DoPESetNominalAccSpeed(void *DoPEHdl, int16_t MoveCtrl, double Acc, double Speed)
+{
+    CTRL_SETTING(MoveCtrl, cp->Acceleration = Acc; cp->Speed = Speed;);
+}
+
+EXPORT int DoPECtrlSpeedTimeBase(void *DoPEHdl, double Time)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (Time <= 0)
+        DONE(ERR_PARAMETER);
+    l->speed_time_base = Time;
+    DONE(NOERROR);
 }

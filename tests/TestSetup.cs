@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using Xunit;
 using Xunit.Sdk;
 using Xunit.v3;
@@ -27,6 +30,47 @@ namespace Alvotro.DoPE.Tests
         internal static void Unlock()
         {
             Assert.Equal(ERR.NOERROR, CheckApi("1.00"));
+        }
+
+        /// <summary>Unlocks the API and opens device 1, as a caller does.</summary>
+        internal static Edc Open()
+        {
+            Unlock();
+            return new Edc(OpenBy.DeviceId, 1);
+        }
+
+        /// <summary>Polls the link's events until the condition holds; fails after five seconds.</summary>
+        internal static void PollUntil(Edc edc, Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (true)
+            {
+                Assert.Equal(ERR.NOERROR, edc.Eh.ThreadPollHdlr());
+                if (condition())
+                {
+                    return;
+                }
+                Assert.True(watch.ElapsedMilliseconds < 5000, "the condition did not come true in time");
+                Thread.Sleep(1);
+            }
+        }
+
+        /// <summary>Polls the link's events for the given time.</summary>
+        internal static void PollFor(Edc edc, int milliseconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds)
+            {
+                Assert.Equal(ERR.NOERROR, edc.Eh.ThreadPollHdlr());
+                Thread.Sleep(1);
+            }
+        }
+
+        internal static Data Data(Edc edc)
+        {
+            Data data = new Data();
+            Assert.Equal(ERR.NOERROR, edc.Data.CurrentData(ref data));
+            return data;
         }
     }
 }
