@@ -34,6 +34,7 @@
 #define NLINK 32
 #define NSEN 16
 #define NMACH 9
+#define NCON 256
 #define QLEN 256
 #define PORT_USB 0x100
 #define PORT_LAN 0x200
@@ -54,10 +55,16 @@ typedef struct {
 typedef struct {
     int id;
     int linked;                     /* handle of the open link, 0 when closed */
-    int16_t sel;                    /* machine whose user scale the data use */
     GeneralData general;
     Machine machine[NMACH];
     InternalUserScale scale[NMACH];
+    /* sensor data per connector (CONNECTOR values run to 255) and per sensor */
+    SensorHeaderData header[NCON];
+    SensorAnalogueData analogue[NCON];
+    SensorIncData inc[NCON];
+    SensorAbsData abs[NCON];
+    InternalSensorUserData user[NCON];
+    InternalSensorUserData sen_user[NSEN];
 } Device;
 
 /* the kinds of command that run over time */
@@ -125,6 +132,13 @@ typedef struct {
     CtrlParameter cp[NSEN];
     int high_pressure;
 
+    /* setup, corrections, serial sensors */
+    int16_t sel;                    /* machine whose user scale and sensors the data use */
+    SensorCorrectionTable corr[NSEN];
+    StiffnessCorrectionTable stiff;
+    double serial_timeout[NSEN];
+    int serial_mode[NSEN];
+
     /* blocks */
     int in_header, block_cycles, nblock, npending, next_pending, pending_cycles;
     Cmd block[NBLOCK], pending[NBLOCK];
@@ -165,8 +179,21 @@ static void init_devices(void)
         dev->id = d + 1;
         dev->general.FunctionID = 10 + dev->id;
         for (m = 0; m < NMACH; m++)
-            for (s = 0; s < NSEN; s++)
+            for (s = 0; s < NSEN; s++) {
+                SenDef *sd = &dev->machine[m].SDef[s];
                 dev->scale[m].Scale[s] = 1.0;
+                /* sensors S, F and E sit on connectors X1 to X3 */
+                sd->Connector = (int16_t)(s < 3 ? s + 1 : 0);
+                sd->SensorID = s < 3 ? 100 * dev->id + s : 0;
+                sd->NominalValue = s < 3 ? 100.0 : 0;
+                sd->UpperLimit = s < 3 ? 110.0 : 0;
+                sd->LowerLimit = s < 3 ? -110.0 : 0;
+                sd->Scale = 1.0;
+            }
+        for (s = 0; s < 3; s++) {
+            dev->header[s + 1].PartNo = (int16_t)(200 + s);
+            dev->header[s + 1].SerNo = 1000 * dev->id + s;
+        }
     }
 }
 
@@ -559,7 +586,7 @@ static double link_clock(Link *l, double real)
 
 static double user_scale(Link *l, int s)
 {
-    return l->dev->scale[l->dev->sel].Scale[s];
+    return l->dev->scale[l->sel].Scale[s];
 }
 
 /* A sensor's value in the data: (raw - basic tare - tare) x user scale. */
@@ -574,6 +601,8 @@ static double to_raw(Link *l, int s, double v)
     double us = user_scale(l, s);
     return (us != 0 ? v / us : v) + l->basic_tare[s] + l->tare[s];
 }
+
+static double interpolate(const double *xs, const double *ys, int n, double x);
 
 static void update_peaks(Link *l)
 {
@@ -592,8 +621,20 @@ static void fill_data(Link *l, Data *d)
 {
     int s, moving = l->mv.kind != MV_NONE;
     memset(d, 0, sizeof(*d));
+    for (s = 0; s < NSEN; s++) {
+        SensorCorrectionTable *t = &l->corr[s];
+        d->Sensor[s] = value(l, s);
+        if (t->CorrNo > 0)
+            d->Sensor[s] += interpolate(t->S2Value, t->S1Correction, t->CorrNo, value(l, s));
+    }
+    if (l->stiff.CorrNo > 0)
+        d->Sensor[0] -= interpolate(l->stiff.Load, l->stiff.Deformation, l->stiff.CorrNo, d->Sensor[1]);
     for (s = 0; s < NSEN; s++)
-        d->Sensor[s] = l->peak_mode[s] ? l->peak[s] : value(l, s);
+        if (l->peak_mode[s])
+            d->Sensor[s] = l->peak[s];
+    for (s = 0; s < NSEN; s++)
+        if (l->dev->machine[l->sel].SDef[s].Connector != 0)
+            d->SensorConnected |= (int16_t)(1 << s);
     d->Time = link_clock(l, l->t_last);
     d->Cycles = l->cycles;
     d->BlockCycles = l->block_cycles;
@@ -1586,5 +1627,352 @@ EXPORT int DoPECtrlSpeedTimeBase(void *DoPEHdl, double Time)
     if (Time <= 0)
         DONE(ERR_PARAMETER);
     l->speed_time_base = Time;
+    DONE(NOERROR);
+}
+
+/* ---- machine setup ---- */
+
+#define BAD_MACHINE(m) ((m) < 0 || (m) >= NMACH)
+
+EXPORT int DoPERdMachine(void *DoPEHdl, int16_t MachineNo, Machine *M)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_MACHINE(MachineNo))
+        DONE(ERR_PARAMETER);
+    *M = l->dev->machine[MachineNo];
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEWrMachine(void *DoPEHdl, int16_t MachineNo, Machine *M)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_MACHINE(MachineNo))
+        DONE(ERR_PARAMETER);
+    l->dev->machine[MachineNo] = *M;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPERdGeneralData(void *DoPEHdl, GeneralData *G)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    *G = l->dev->general;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEWrGeneralData(void *DoPEHdl, GeneralData *G)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->dev->general = *G;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEMachineScale(void *DoPEHdl, int16_t MachineNo, InternalUserScale *US)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_MACHINE(MachineNo))
+        DONE(ERR_PARAMETER);
+    l->dev->scale[MachineNo] = *US;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESelMachine(void *DoPEHdl, int16_t MachineNo, InternalUserScale *US)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_MACHINE(MachineNo))
+        DONE(ERR_PARAMETER);
+    l->sel = MachineNo;
+    *US = l->dev->scale[MachineNo];
+    DONE(NOERROR);
+}
+
+EXPORT int DoPERdMachineNumber(void *DoPEHdl, int16_t *MachineNo)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    *MachineNo = l->sel;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEInitialize(void *DoPEHdl)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    stop(l);
+    l->upper_sft = l->lower_sft = 0;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEInitializeResetXHead(void *DoPEHdl)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    stop(l);
+    l->upper_sft = l->lower_sft = 0;
+    l->raw[0] = 0;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPERdSensorInfo(void *DoPEHdl, int16_t SensorNo, SumSenInfo *Info)
+{
+    SenDef *sd;
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(SensorNo))
+        DONE(ERR_PARAMETER);
+    sd = &l->dev->machine[l->sel].SDef[SensorNo];
+    memset(Info, 0, sizeof(*Info));
+    Info->Connector = sd->Connector;
+    Info->NominalValue = sd->NominalValue;
+    Info->Unit = sd->Unit;
+    Info->Offset = sd->Offset;
+    Info->UpperLimit = sd->UpperLimit;
+    Info->LowerLimit = sd->LowerLimit;
+    Info->SensorState = (int16_t)(sd->Connector != 0 ? 1 /* OK */ : 0);
+    if (l->sft_on[SensorNo]) {
+        Info->UpperSoftLimit = l->cp[SensorNo].UpperSoftEnd;
+        Info->LowerSoftLimit = l->cp[SensorNo].LowerSoftEnd;
+        Info->SoftLimitReaction = l->cp[SensorNo].SoftEndReaktion;
+    }
+    Info->BasicTare = l->basic_tare[SensorNo];
+    Info->Tare = l->tare[SensorNo];
+    Info->UserScale = user_scale(l, SensorNo);
+    Info->McFilterTime = l->filter[SensorNo];
+    Info->CtrlFilterTime = l->dev->machine[l->sel].CSDef[SensorNo].FilterTime;
+    DONE(NOERROR);
+}
+
+/* The part of a link's state that ReInitializeEnable saves and ReInitialize restores. */
+typedef struct {
+    char magic[8];
+    double raw[NSEN], basic_tare[NSEN], tare[NSEN], filter[NSEN], speed_limit[NSEN];
+    int sft_on[NSEN];
+    double pid[2][NSEN][8];
+    CtrlParameter cp[NSEN];
+    int16_t sel;
+    int cycles;
+} Saved;
+_Static_assert(sizeof(Saved) <= sizeof(internalReInitializeData), "saved state must fit the block");
+
+#define SAVE_FIELDS(to, from) \
+    memcpy((to)->raw, (from)->raw, sizeof((to)->raw)); \
+    memcpy((to)->basic_tare, (from)->basic_tare, sizeof((to)->basic_tare)); \
+    memcpy((to)->tare, (from)->tare, sizeof((to)->tare)); \
+    memcpy((to)->filter, (from)->filter, sizeof((to)->filter)); \
+    memcpy((to)->speed_limit, (from)->speed_limit, sizeof((to)->speed_limit)); \
+    memcpy((to)->sft_on, (from)->sft_on, sizeof((to)->sft_on)); \
+    memcpy((to)->pid, (from)->pid, sizeof((to)->pid)); \
+    memcpy((to)->cp, (from)->cp, sizeof((to)->cp)); \
+    (to)->sel = (from)->sel; \
+    (to)->cycles = (from)->cycles
+
+EXPORT int DoPEReInitializeEnable(void *DoPEHdl, int Enable, internalReInitializeData *Block)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    memset(Block, 0, sizeof(*Block));
+    if (Enable) {
+        Saved *saved = (Saved *)Block->Data;
+        memcpy(saved->magic, "DoPEREIN", 8);
+        SAVE_FIELDS(saved, l);
+    }
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEReInitialize(void *DoPEHdl, internalReInitializeData *Block)
+{
+    Saved *saved = (Saved *)Block->Data;
+    LINK_OR_FAIL(DoPEHdl);
+    if (memcmp(saved->magic, "DoPEREIN", 8) != 0)
+        DONE(ERR_PARAMETER);
+    stop(l);
+    SAVE_FIELDS(l, saved);
+    DONE(NOERROR);
+}
+
+/* ---- sensor data ---- */
+
+#define BAD_CONNECTOR(c) ((c) <= 0 || (c) >= NCON)
+
+#define SENSOR_DATA_RW(Name, field, Type) \
+    EXPORT int DoPERd##Name(void *DoPEHdl, int16_t Connector, Type *D) \
+    { \
+        LINK_OR_FAIL(DoPEHdl); \
+        if (BAD_CONNECTOR(Connector)) \
+            DONE(ERR_PARAMETER); \
+        *D = l->dev->field[Connector]; \
+        DONE(NOERROR); \
+    } \
+    EXPORT int DoPEWr##Name(void *DoPEHdl, int16_t Connector, Type *D) \
+    { \
+        LINK_OR_FAIL(DoPEHdl); \
+        if (BAD_CONNECTOR(Connector)) \
+            DONE(ERR_PARAMETER); \
+        l->dev->field[Connector] = *D; \
+        DONE(NOERROR); \
+    }
+
+SENSOR_DATA_RW(SensorHeaderData, header, SensorHeaderData)
+SENSOR_DATA_RW(SensorAnalogueData, analogue, SensorAnalogueData)
+SENSOR_DATA_RW(SensorIncData, inc, SensorIncData)
+SENSOR_DATA_RW(SensorAbsData, abs, SensorAbsData)
+
+/* Copies Length bytes (at most the block's 128) of user data one way or the other. */
+static int user_data(void *DoPEHdl, int16_t No, int per_sensor, InternalSensorUserData *D, int Length, int write)
+{
+    InternalSensorUserData *u;
+    LINK_OR_FAIL(DoPEHdl);
+    if ((per_sensor ? BAD_SENSOR(No) : BAD_CONNECTOR(No)) || Length < 0 || Length > (int)sizeof(D->Data))
+        DONE(ERR_PARAMETER);
+    u = per_sensor ? &l->dev->sen_user[No] : &l->dev->user[No];
+    if (write)
+        memcpy(u->Data, D->Data, Length);
+    else
+        memcpy(D->Data, u->Data, Length);
+    DONE(NOERROR);
+}
+
+EXPORT int DoPERdSensorUserData(void *DoPEHdl, int16_t Connector, InternalSensorUserData *D, int Length)
+{
+    return user_data(DoPEHdl, Connector, 0, D, Length, 0);
+}
+
+EXPORT int DoPEWrSensorUserData(void *DoPEHdl, int16_t Connector, InternalSensorUserData *D, int Length)
+{
+    return user_data(DoPEHdl, Connector, 0, D, Length, 1);
+}
+
+EXPORT int DoPERdSenUserData(void *DoPEHdl, int16_t SensorNo, InternalSensorUserData *D, int Length)
+{
+    return user_data(DoPEHdl, SensorNo, 1, D, Length, 0);
+}
+
+EXPORT int DoPEWrSenUserDataSync(void *DoPEHdl, int16_t SensorNo, InternalSensorUserData *D, int Length)
+{
+    return user_data(DoPEHdl, SensorNo, 1, D, Length, 1);
+}
+
+/* A generic SSI signal type byte: bit 7 marks it generic, bit 6 Gray code, bits 0 to 4 the bit
+   width less 8 (8 to 39 bits). */
+#define SSI_GENERIC 128
+#define SSI_GRAY 64
+
+EXPORT int DoPESetSsiGenericSignalType(uint8_t *SignalType, int Code, int Bits)
+{
+    if ((Code != 0 && Code != 1) || Bits < 8 || Bits > 39)
+        return ERR_PARAMETER;
+    *SignalType = (uint8_t)(SSI_GENERIC | (Code ? SSI_GRAY : 0) | (Bits - 8));
+    return NOERROR;
+}
+
+EXPORT int DoPESsiGenericSignalTypeInfo(uint8_t SignalType, int *Code, int *Bits)
+{
+    if (!(SignalType & SSI_GENERIC))
+        return ERR_PARAMETER;
+    *Code = (SignalType & SSI_GRAY) != 0;
+    *Bits = (SignalType & 0x1F) + 8;
+    return NOERROR;
+}
+
+EXPORT int DoPERdSensorConKey(void *DoPEHdl, int16_t Connector, int16_t *Connected, int16_t *KeyPressed)
+{
+    int s;
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_CONNECTOR(Connector))
+        DONE(ERR_PARAMETER);
+    *Connected = 0;
+    *KeyPressed = 0;
+    for (s = 0; s < NSEN; s++)
+        if (l->dev->machine[l->sel].SDef[s].Connector == Connector)
+            *Connected = 1;
+    DONE(NOERROR);
+}
+
+/* ---- serial sensors ---- */
+
+EXPORT int DoPESerialSensorDef(void *DoPEHdl, int16_t SensorNo, double Timeout, int16_t MaxLength, uint8_t EndChar1,
+                               uint8_t EndChar2, int16_t EndCharMode)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(SensorNo) || MaxLength < 0 || MaxLength > 80 /* SERSEN_TRANSFER */)
+        DONE(ERR_PARAMETER);
+    l->serial_timeout[SensorNo] = Timeout;
+    DONE(NOERROR);
+}
+
+/* The serial sensor reports Value: the data show it from now on. */
+EXPORT int DoPESetSerialSensor(void *DoPEHdl, int16_t SensorNo, int16_t Mode, double Value, double Speed)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(SensorNo))
+        DONE(ERR_PARAMETER);
+    l->raw[SensorNo] = to_raw(l, SensorNo, Value);
+    update_peaks(l);
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESetSerialSensorTransparent(void *DoPEHdl, int16_t SensorNo, int16_t Mode)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(SensorNo))
+        DONE(ERR_PARAMETER);
+    l->serial_mode[SensorNo] = Mode;
+    DONE(NOERROR);
+}
+
+/* The sensor answers a message with the same bytes, delivered on poll as OnSensorMsg. */
+EXPORT int DoPEWrSensorMsg(void *DoPEHdl, int16_t SensorNo, const char *Buffer, int Length)
+{
+    OnSensorMsg m;
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(SensorNo) || Buffer == NULL || Length < 0 || Length > 80 /* SENSOR_MSG_LEN */)
+        DONE(ERR_PARAMETER);
+    memset(&m, 0, sizeof(m));
+    m.Time = link_clock(l, l->t_last);
+    m.SensorNo = SensorNo;
+    m.Length = (int16_t)Length;
+    memcpy(m.Data, Buffer, Length);
+    post(l, H_SENSOR, 0, &m, sizeof(m));
+    DONE(NOERROR);
+}
+
+/* ---- corrections ---- */
+
+/* Interpolates y at x between the first n points of (xs, ys); beyond the ends, the end value. */
+static double interpolate(const double *xs, const double *ys, int n, double x)
+{
+    int i;
+    if (x <= xs[0])
+        return ys[0];
+    for (i = 1; i < n; i++)
+        if (x <= xs[i])
+            return xs[i] == xs[i - 1] ? ys[i] : ys[i - 1] + (ys[i] - ys[i - 1]) * (x - xs[i - 1]) / (xs[i] - xs[i - 1]);
+    return ys[n - 1];
+}
+
+static int bad_table(int n, const double *xs)
+{
+    int i;
+    if (n < 0 || n > 32)
+        return 1;
+    for (i = 1; i < n; i++)
+        if (xs[i] < xs[i - 1])
+            return 1;
+    return 0;
+}
+
+/* The sensor's data gain the correction that the table gives at its value (CorrNo points,
+   S2Value rising, S1Correction beside them); CorrNo 0 switches it off. */
+EXPORT int DoPESetSensorCorrection(void *DoPEHdl, int16_t CalculatedSensor, SensorCorrectionTable *T)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_SENSOR(CalculatedSensor) || bad_table(T->CorrNo, T->S2Value))
+        DONE(ERR_PARAMETER);
+    l->corr[CalculatedSensor] = *T;
+    DONE(NOERROR);
+}
+
+/* The machine's own deformation at the present load (CorrNo points, Load rising) comes off the
+   position data; CorrNo 0 switches it off. */
+EXPORT int DoPESetStiffnessCorrection(void *DoPEHdl, StiffnessCorrectionTable *T)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (bad_table(T->CorrNo, T->Load))
+        DONE(ERR_PARAMETER);
+    l->stiff = *T;
     DONE(NOERROR);
 }
