@@ -35,6 +35,7 @@
 #define NSEN 16
 #define NMACH 9
 #define NCON 256
+#define NMOD 3
 #define QLEN 256
 #define PORT_USB 0x100
 #define PORT_LAN 0x200
@@ -45,6 +46,7 @@ enum { H_LINE, H_DATABLOCK, H_CMDERR, H_POS, H_TPOS, H_LPOS, H_SFT, H_OFFSC, H_C
 
 typedef int (*MsgHdlr)(void *hdl, void *msg, void *par);
 typedef int (*IntHdlr)(void *hdl, int value, void *par);
+typedef int (*SyncHdlr)(void *data, void *par);
 
 typedef struct {
     int kind;
@@ -68,7 +70,7 @@ typedef struct {
 } Device;
 
 /* the kinds of command that run over time */
-enum { MV_NONE, MV_POS, MV_FMOVE, MV_CYCLE, MV_OFFSC };
+enum { MV_NONE, MV_POS, MV_FMOVE, MV_CYCLE, MV_OFFSC, MV_PCCMD };
 
 /* A motion command as issued; a block holds these until it is executed. */
 typedef struct {
@@ -139,6 +141,28 @@ typedef struct {
     double serial_timeout[NSEN];
     int serial_mode[NSEN];
 
+    /* I/O, keys, display, debug, remote control, outputs */
+    int16_t bit_out[10], flash[10], offline_bit[10][2];
+    int cal, bypass, beep;
+    int grip_en, ext_en, xhead_en, hp_en;
+    int16_t grip, ext, xhead, hp;
+    int shift, locked;
+    int64_t flash_leds;
+    int16_t oem_leds, oem_flash;
+    uint16_t headline[22], fkeys[22], mvalue[2][10], dim[2][7];
+    int debug_on;
+    OnRmcEvent rmc;
+    int64_t rmc_keys_en, rmc_leds_en;
+    double out[NSEN], out_offset[NSEN], offline_out[NSEN][2], open_loop;
+    int last_out;
+    Mc2OutputDef mc2[NSEN];
+    int current_pid[NSEN][3];
+
+    /* inline commands: the points of a PcCmd, run as MV_PCCMD */
+    PcCmdData *pc;
+    int npc, pc_cap, pc_cycles, pc_mode;
+    double pc_t0, pc_paused, pc_scale, pc_offset;
+
     /* blocks */
     int in_header, block_cycles, nblock, npending, next_pending, pending_cycles;
     Cmd block[NBLOCK], pending[NBLOCK];
@@ -178,6 +202,9 @@ static void init_devices(void)
         Device *dev = &devices[d];
         dev->id = d + 1;
         dev->general.FunctionID = 10 + dev->id;
+        dev->general.nRmc = 1;
+        for (m = 0; m < NMACH; m++)
+            dev->machine[m].MDef.SystemTime = 0.001;
         for (m = 0; m < NMACH; m++)
             for (s = 0; s < NSEN; s++) {
                 SenDef *sd = &dev->machine[m].SDef[s];
@@ -279,8 +306,12 @@ static int open_device(Device *dev, void **hdl)
     return NOERROR;
 }
 
+static void leave_sync(Link *l);
+
 static void close_link(Link *l)
 {
+    leave_sync(l);
+    free(l->pc);
     l->dev->linked = 0;
     memset(l, 0, sizeof(Link));
 }
@@ -422,7 +453,7 @@ EXPORT int DoPEwRdModuleInfo(void *DoPEHdl, int ModulNo, ModuleInfo *Info)
     l = find_link(DoPEHdl);
     if (l) {
         err = ERR_PARAMETER;
-        if (ModulNo == 0) {
+        if (ModulNo >= 0 && ModulNo < NMOD) {
             module_of(l->dev, ModulNo, Info);
             err = NOERROR;
         }
@@ -493,6 +524,8 @@ EXPORT int DoPESetOnSynchronizeDataOverflowHdlr(void *Hdlr, void *Parameter)
 
 static void advance(Link *l);
 static void fill_data(Link *l, Data *d);
+static Link *sync_set[32];
+static int nsync;
 
 /* Delivers the link's queued messages, in order, to the handlers registered for it; with data
    transmission on, one OnDataBlock of the set size follows. */
@@ -503,6 +536,9 @@ EXPORT int DoPEThreadPollHdlr(void *DoPEHdl)
     OnData *block = NULL;
     InternalOnDataBlock ib;
     void *block_hdlr = NULL, *block_par = NULL;
+    LinkData *sync_samples = NULL;
+    InternalOnSynchronizeData isd;
+    void *sync_fn = NULL, *sync_fn_par = NULL;
     int n, i;
     pthread_mutex_lock(&lock);
     l = find_link(DoPEHdl);
@@ -529,6 +565,20 @@ EXPORT int DoPEThreadPollHdlr(void *DoPEHdl)
         ib.nData = l->block_size;
         ib.Data = block;
     }
+    if (nsync > 0 && sync_set[0] == l && sync_hdlr) {
+        sync_samples = calloc(nsync, sizeof(LinkData));
+        for (i = 0; i < nsync; i++) {
+            if (sync_set[i] != l)
+                advance(sync_set[i]);
+            sync_samples[i].DoPEHdl = (void *)sync_set[i]->hdl;
+            fill_data(sync_set[i], &sync_samples[i].Data);
+        }
+        memset(&isd, 0, sizeof(isd));
+        isd.nData = nsync;
+        isd.Sample = sync_samples;
+        sync_fn = sync_hdlr;
+        sync_fn_par = sync_par;
+    }
     pthread_mutex_unlock(&lock);
 
     for (i = 0; i < n; i++) {
@@ -547,6 +597,9 @@ EXPORT int DoPEThreadPollHdlr(void *DoPEHdl)
     }
     if (block)
         ((MsgHdlr)block_hdlr)(DoPEHdl, &ib, block_par);
+    if (sync_samples)
+        ((SyncHdlr)sync_fn)(&isd, sync_fn_par);
+    free(sync_samples);
     free(block);
     free(msgs);
     return NOERROR;
@@ -645,6 +698,15 @@ static void fill_data(Link *l, Data *d)
     d->CtrlState1 = (int16_t)((l->drive_on ? CTRL1_READY : 0) | (moving ? CTRL1_MOVE : CTRL1_HALT));
     d->CtrlState2 = (int16_t)((l->mv.kind == MV_CYCLE ? CTRL2_CYCLES_ACTIVE : 0) |
                               (l->high_pressure ? CTRL2_HIGH_PRESSURE : 0));
+    d->Output = l->out[l->last_out] + l->out_offset[l->last_out];
+    for (s = 0; s < 10; s++) {
+        d->BitOut[s] = (int16_t)(l->bit_out[s] | l->flash[s]);
+        d->BitIn[s] = d->BitOut[s];         /* the inputs are wired to the outputs */
+    }
+    d->OutSignals = (int16_t)(l->grip | l->ext | l->xhead | l->hp);
+    d->DrvIntfStateOut = (int16_t)(l->bypass ? 0x0400 /* DIOUT.Bypass */ : 0);
+    if (l->cal)
+        d->CtrlState2 |= 0x1000;            /* CTRL2.CALIBRATION */
     d->UpperLimits = l->upper_limits;
     d->LowerLimits = l->lower_limits;
     d->UpperSft = l->upper_sft;
@@ -880,6 +942,56 @@ static void on_event(Link *l, int ev, int k, double clock)
     }
 }
 
+/* The command value of points (Time rising) at time t of one pass: held (POS), linear
+   (POS_LINEAR) or cosine (POS_COSINE) between the points. */
+static double pc_value(const PcCmdData *p, int n, int mode, double t)
+{
+    int i;
+    if (t <= p[0].Time)
+        return p[0].StimulationSignal;
+    for (i = 1; i < n; i++)
+        if (t < p[i].Time) {
+            double f = (t - p[i - 1].Time) / (p[i].Time - p[i - 1].Time);
+            double a = p[i - 1].StimulationSignal, b = p[i].StimulationSignal;
+            if (mode == 0)
+                return a;
+            if (mode == 2)
+                f = (1 - cos(M_PI * f)) / 2;
+            return a + (b - a) * f;
+        }
+    return p[n - 1].StimulationSignal;
+}
+
+/* The command of all passes at time t, scaled: value x Scale + Offset. */
+static double pc_at(const PcCmdData *p, int n, int mode, int cycles, double scale, double offset, double t)
+{
+    double period = p[n - 1].Time;
+    if (period > 0 && t < period * cycles)
+        t = fmod(t, period);
+    else if (period > 0)
+        t = period;
+    return pc_value(p, n, mode, t) * scale + offset;
+}
+
+/* Moves the inline command's control to where its points are at real time t; returns 1 once
+   the last point is reached (OnPosMsg queued), else 0. */
+static int run_pccmd(Link *l, double t)
+{
+    Cmd *c = &l->mv;
+    double te = (l->pc_paused >= 0 ? l->pc_paused : link_clock(l, t)) - l->pc_t0;
+    double total = l->pc[l->npc - 1].Time * l->pc_cycles;
+    int done = te >= total;
+    c->dest = pc_at(l->pc, l->npc, l->pc_mode, l->pc_cycles, l->pc_scale, l->pc_offset, done ? total : te);
+    l->raw[c->ctrl] = to_raw(l, c->ctrl, c->dest);
+    update_peaks(l);
+    if (done) {
+        post_pos(l, H_POS, link_clock(l, t), 1);
+        c->kind = MV_NONE;
+        l->npc = 0;
+    }
+    return done;
+}
+
 /* Runs the link's motion up to the present, event by event. */
 static void advance(Link *l)
 {
@@ -893,6 +1005,11 @@ static void advance(Link *l)
         int s, ev = EV_TARGET, k = -1, i;
         if (c->kind == MV_NONE && !start_pending(l))
             break;
+        if (c->kind == MV_PCCMD) {
+            if (!run_pccmd(l, t))
+                break;
+            continue;
+        }
         s = c->ctrl;
         x = l->raw[s];
         p = target(l, &speed);
@@ -1974,5 +2091,770 @@ EXPORT int DoPESetStiffnessCorrection(void *DoPEHdl, StiffnessCorrectionTable *T
     if (bad_table(T->CorrNo, T->Load))
         DONE(ERR_PARAMETER);
     l->stiff = *T;
+    DONE(NOERROR);
+}
+
+/* ---- device information ---- */
+
+static void put_text(uint16_t *dst, int len, const char *fmt, int n)
+{
+    char text[80];
+    snprintf(text, sizeof(text), fmt, n);
+    put_name(dst, len, text);
+}
+
+EXPORT int DoPEwRdVersion(void *DoPEHdl, VersionInfo *V)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    memset(V, 0, sizeof(*V));
+    put_text(V->PeInterface, 6, "%d.00", 1);
+    put_text(V->Application, 13, "EDC %d sim", l->dev->id);
+    put_text(V->Subsy, 6, "%d.0", 1);
+    put_text(V->Bios, 6, "%d.0", 1);
+    put_text(V->HwCtrl, 7, "HW %d", 1);
+    put_text(V->PeInterfacePC, 6, "%d.00", 1);
+    put_text(V->DpxVer, 6, "%d.0", 1);
+    put_text(V->SerialNumber, 17, "EDC-%06d", l->dev->id);
+    DONE(NOERROR);
+}
+
+/* One drive, on connector X1. */
+EXPORT int DoPEwRdDriveInfo(void *DoPEHdl, int16_t Connector, DriveInfo *D)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (Connector != 1)
+        DONE(ERR_PARAMETER);
+    memset(D, 0, sizeof(*D));
+    D->ID = 1;
+    D->Revision = 1;
+    D->SerNr = 5000 + l->dev->id;
+    D->NominalCurrent = 10;
+    D->MaxCurrent = 20;
+    D->MaxCurrentTime = 2;
+    D->NominalVoltageCount = 1;
+    D->NominalVoltage[0] = 230;
+    D->MaxPower = 2000;
+    D->CurrentControllerCycle = 0.0001;
+    put_text(D->Name, 80, "Drive of EDC %d", l->dev->id);
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEwRdLanguageInfo(void *DoPEHdl, LanguageInfo *L)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    memset(L, 0, sizeof(*L));
+    put_name(L->Name0, 30, "English");
+    put_name(L->Name1, 30, "Deutsch");
+    put_name(L->Name2, 30, "Francais");
+    put_name(L->Name3, 30, "Espanol");
+    DONE(NOERROR);
+}
+
+/* Fills four records, one for each connected remote keyboard (GeneralData.nRmc), zero after. */
+EXPORT int DoPERdKeyboardInfo(void *DoPEHdl, KeyboardInfo *Info)
+{
+    int i;
+    LINK_OR_FAIL(DoPEHdl);
+    memset(Info, 0, 4 * sizeof(KeyboardInfo));
+    for (i = 0; i < 4 && i < l->dev->general.nRmc; i++) {
+        Info[i].RmcID = 9;                  /* RMC_ID.i1 */
+        Info[i].MajorVersion = 1;
+        Info[i].xMax = 8;
+        Info[i].yMax = 4;
+        put_text(Info[i].Name, 15, "RMC %d", i + 1);
+    }
+    DONE(NOERROR);
+}
+
+/* ---- digital I/O ---- */
+
+#define BAD_WORD(n) ((n) < 0 || (n) >= 10)
+
+EXPORT int DoPESetBit(void *DoPEHdl, int16_t BitOutputNo, int16_t SetB, int16_t ResB, int16_t FlashB)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_WORD(BitOutputNo))
+        DONE(ERR_PARAMETER);
+    l->bit_out[BitOutputNo] = (int16_t)((l->bit_out[BitOutputNo] | SetB) & ~ResB);
+    l->flash[BitOutputNo] = FlashB;
+    DONE(NOERROR);
+}
+
+/* Connectors X1 to X10 carry the output words 0 to 9. */
+EXPORT int DoPEWrBitOutput(void *DoPEHdl, int16_t Connector, int16_t Value)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_WORD(Connector - 1))
+        DONE(ERR_PARAMETER);
+    l->bit_out[Connector - 1] = Value;
+    DONE(NOERROR);
+}
+
+/* The simulated inputs are wired to the outputs of the same number. */
+EXPORT int DoPERdBitInput(void *DoPEHdl, int16_t Connector, int16_t *Value)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_WORD(Connector - 1))
+        DONE(ERR_PARAMETER);
+    *Value = (int16_t)(l->bit_out[Connector - 1] | l->flash[Connector - 1]);
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEOfflineActionBitOutput(void *DoPEHdl, int16_t BitOutputNo, int16_t Mode, int16_t Value)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (BAD_WORD(BitOutputNo) || Mode < 0 || Mode > 2)
+        DONE(ERR_PARAMETER);
+    l->offline_bit[BitOutputNo][0] = Mode;
+    l->offline_bit[BitOutputNo][1] = Value;
+    DONE(NOERROR);
+}
+
+#define SET_FLAG(name, field) \
+    EXPORT int DoPE##name(void *DoPEHdl, int16_t Value) \
+    { \
+        LINK_OR_FAIL(DoPEHdl); \
+        l->field = Value != 0; \
+        DONE(NOERROR); \
+    }
+
+SET_FLAG(CalOut, cal)
+SET_FLAG(Bypass, bypass)
+SET_FLAG(Beep, beep)
+
+/* ---- machine I/O signals: each group's IO_SIGNAL_OUT_* word shows in Data.OutSignals ---- */
+
+#define SIGNAL_ENABLE(name, field, word, on) \
+    EXPORT int DoPEIO##name##Enable(void *DoPEHdl, int Enable) \
+    { \
+        LINK_OR_FAIL(DoPEHdl); \
+        l->field = Enable != 0; \
+        l->word = (int16_t)(Enable ? on : 0); \
+        DONE(NOERROR); \
+    }
+
+SIGNAL_ENABLE(Grip, grip_en, grip, 1 /* OPEN_ENABLE */)
+SIGNAL_ENABLE(Ext, ext_en, ext, 0)
+SIGNAL_ENABLE(FixedXHead, xhead_en, xhead, 0)
+SIGNAL_ENABLE(HighPressure, hp_en, hp, 0)
+
+#define ERR_NOFNC 4
+
+/* Opens or closes the upper and/or lower one of a pair: bits open_bit << (i) and close_bit << (i). */
+static int16_t open_close(int16_t word, int which, int action, int open_bit, int close_bit)
+{
+    int i;
+    for (i = 0; i < 2; i++) {
+        int16_t o = (int16_t)(open_bit << i), c = (int16_t)(close_bit << i);
+        if (!(which & (1 << i)))
+            continue;
+        if (action & 1)                     /* OPEN */
+            word = (int16_t)((word | o) & ~c);
+        if (action & 2)                     /* CLOSE */
+            word = (int16_t)((word | c) & ~o);
+    }
+    return word;
+}
+
+EXPORT int DoPEIOGripSet(void *DoPEHdl, int Grip, int Action)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (!l->grip_en)
+        DONE(ERR_NOFNC);
+    if (Grip < 1 || Grip > 3 || Action < 1 || Action > 15)
+        DONE(ERR_PARAMETER);
+    l->grip = open_close(l->grip, Grip, Action, 2, 8);
+    /* HIGH_PRESSURE1 and 2 show in bits 5 and 6 */
+    l->grip = (int16_t)((l->grip & ~0x60) | ((Action & 0x0C) << 3));
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEIOExtSet(void *DoPEHdl, int Ext, int Action)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (!l->ext_en)
+        DONE(ERR_NOFNC);
+    if (Ext < 1 || Ext > 3 || Action < 1 || Action > 2)
+        DONE(ERR_PARAMETER);
+    l->ext = open_close(l->ext, Ext, Action, 1, 4);
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEIOFixedXHeadSet(void *DoPEHdl, int Direction)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (!l->xhead_en)
+        DONE(ERR_NOFNC);
+    if (Direction < 0 || Direction > 2)
+        DONE(ERR_PARAMETER);
+    /* UNLOCK with XHEAD_UP or DOWN while moving, nothing at a halt */
+    l->xhead = (int16_t)(Direction == 0 ? 0 : 1 | (Direction == 1 ? 2 : 4));
+    DONE(NOERROR);
+}
+
+/* High pressure also switches CtrlState2 and the controller's PID set. */
+EXPORT int DoPEIOHighPressureSet(void *DoPEHdl, int HighPressure)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (!l->hp_en)
+        DONE(ERR_NOFNC);
+    l->high_pressure = HighPressure != 0;
+    l->hp = (int16_t)(HighPressure ? 1 | 2 : 4 | 8);
+    DONE(NOERROR);
+}
+
+/* ---- keys and LEDs: KEY codes 0 to 63 are bits of the long masks, KEY_OEM codes 64 to 79
+   bits of the short ones ---- */
+
+static int key_bit(int code, int64_t *mask, int16_t *oem, int op)
+{
+    if (code >= 0 && code < 64) {
+        int64_t bit = (int64_t)1 << code;
+        if (op == 1)
+            *mask |= bit;
+        else if (op == 0)
+            *mask &= ~bit;
+        return (*mask & bit) != 0;
+    }
+    if (code >= 64 && code < 80) {
+        int16_t bit = (int16_t)(1 << (code - 64));
+        if (op == 1)
+            *oem |= bit;
+        else if (op == 0)
+            *oem &= ~bit;
+        return (*oem & bit) != 0;
+    }
+    return -1;
+}
+
+EXPORT int DoPERdNumberOfKeyboards(void *DoPEHdl, int *Number)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    *Number = l->dev->general.nRmc;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESetKeyShiftState(void *DoPEHdl, int Enable)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->shift = Enable != 0;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPERdKeyShiftState(void *DoPEHdl, int *Enabled)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    *Enabled = l->shift;
+    DONE(NOERROR);
+}
+
+/* The LEDs are the remote keyboard's: RmcState reports them. */
+EXPORT int DoPESetLed(void *DoPEHdl, int64_t LedOn, int64_t LedOff, int64_t LedFlash, int16_t OemLedOn,
+                      int16_t OemLedOff, int16_t OemLedFlash)
+{
+    int64_t old;
+    LINK_OR_FAIL(DoPEHdl);
+    old = l->rmc.Leds;
+    l->rmc.Leds = (old | LedOn) & ~LedOff;
+    l->rmc.NewLeds = l->rmc.Leds & ~old;
+    l->rmc.GoneLeds = old & ~l->rmc.Leds;
+    l->flash_leds = LedFlash;
+    l->oem_leds = (int16_t)((l->oem_leds | OemLedOn) & ~OemLedOff);
+    l->oem_flash = OemLedFlash;
+    DONE(NOERROR);
+}
+
+/* Sets (State != 0) or clears the LED's bit in the given masks. */
+EXPORT int DoPELedMask(void *DoPEHdl, int LedCode, int State, int64_t *LedMask, int16_t *OemLedMask)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (key_bit(LedCode, LedMask, OemLedMask, State != 0) < 0)
+        DONE(ERR_PARAMETER);
+    DONE(NOERROR);
+}
+
+/* The keys held on the remote keyboard. */
+EXPORT int DoPECurrentKeys(void *DoPEHdl, int64_t *Keys, int16_t *OemKeys)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    *Keys = l->rmc.Keys;
+    *OemKeys = 0;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEKeyPressed(int KeyCode, int64_t Keys, int16_t OemKeys)
+{
+    return key_bit(KeyCode, &Keys, &OemKeys, -1) > 0;
+}
+
+/* Takes the lowest key out of the masks and returns its code, or KEY.NONE (-1). */
+EXPORT int DoPEKeyGet(int64_t *Keys, int16_t *OemKeys)
+{
+    int code;
+    for (code = 0; code < 80; code++)
+        if (key_bit(code, Keys, OemKeys, -1) > 0) {
+            key_bit(code, Keys, OemKeys, 0);
+            return code;
+        }
+    return -1;
+}
+
+EXPORT int DoPESetKeyboardLockState(void *DoPEHdl, int Enable)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->locked = Enable != 0;
+    DONE(NOERROR);
+}
+
+/* LOCKED while locked, else LINKED with a keyboard or IDLE without. */
+EXPORT int DoPEGetKeyboardLockState(void *DoPEHdl, int *State)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    *State = l->locked ? 2 : l->dev->general.nRmc > 0 ? 1 : 0;
+    DONE(NOERROR);
+}
+
+/* ---- front-panel display: lines longer than their fields (less the terminating null) are
+   refused ---- */
+
+static int put_line(uint16_t *dst, int len, const uint16_t *src)
+{
+    int n = 0;
+    while (src && src[n])
+        if (++n >= len)
+            return ERR_PARAMETER;
+    memset(dst, 0, len * sizeof(uint16_t));
+    if (n)
+        memcpy(dst, src, n * sizeof(uint16_t));
+    return NOERROR;
+}
+
+static int line_fits(const uint16_t *src, int len)
+{
+    uint16_t tmp[32];
+    return put_line(tmp, len, src) == NOERROR;
+}
+
+EXPORT int DoPEDspClear(void *DoPEHdl)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    memset(l->headline, 0, sizeof(l->headline));
+    memset(l->fkeys, 0, sizeof(l->fkeys));
+    memset(l->mvalue, 0, sizeof(l->mvalue));
+    memset(l->dim, 0, sizeof(l->dim));
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEwDspHeadLine(void *DoPEHdl, const uint16_t *HeadLine)
+{
+    int err;
+    LINK_OR_FAIL(DoPEHdl);
+    err = put_line(l->headline, 22 /* HEADLINELEN */, HeadLine);
+    DONE(err);
+}
+
+EXPORT int DoPEwDspFKeys(void *DoPEHdl, const uint16_t *FKeys)
+{
+    int err;
+    LINK_OR_FAIL(DoPEHdl);
+    err = put_line(l->fkeys, 22 /* FKEYSLINELEN */, FKeys);
+    DONE(err);
+}
+
+EXPORT int DoPEwDspMValue(void *DoPEHdl, const uint16_t *Value1, const uint16_t *Value2, const uint16_t *Dim1,
+                          const uint16_t *Dim2)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (!line_fits(Value1, 10) || !line_fits(Value2, 10) || !line_fits(Dim1, 7) || !line_fits(Dim2, 7))
+        DONE(ERR_PARAMETER);
+    put_line(l->mvalue[0], 10 /* VALUELEN */, Value1);
+    put_line(l->mvalue[1], 10, Value2);
+    put_line(l->dim[0], 7 /* DIMLEN */, Dim1);
+    put_line(l->dim[1], 7, Dim2);
+    DONE(NOERROR);
+}
+
+/* ---- debug channel ---- */
+
+EXPORT int DoPEDebugMsgEnable(void *DoPEHdl, uint32_t Enable)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->debug_on = Enable != 0;
+    DONE(NOERROR);
+}
+
+/* With messages enabled, the controller echoes the command on its debug channel. */
+EXPORT int DoPESendDebugCommand(void *DoPEHdl, const char *Text)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (Text == NULL)
+        DONE(ERR_PARAMETER);
+    if (l->debug_on) {
+        OnDebugMsg m;
+        memset(&m, 0, sizeof(m));
+        m.Time = link_clock(l, l->t_last);
+        strncpy(m.Text, Text, sizeof(m.Text) - 1);
+        post(l, H_DEBUG, 0, &m, sizeof(m));
+    }
+    DONE(NOERROR);
+}
+
+/* ---- remote control ---- */
+
+EXPORT int DoPERmcEnable(void *DoPEHdl, int64_t EnableKeys, int64_t EnableLeds)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->rmc_keys_en = EnableKeys;
+    l->rmc_leds_en = EnableLeds;
+    DONE(NOERROR);
+}
+
+/* Sets, resets and toggles the enabled keys; a change queues OnRmcEvent. */
+EXPORT int DoPERmcKeys(void *DoPEHdl, int64_t SetKeys, int64_t ResKeys, int64_t ToggleKeys)
+{
+    int64_t old, keys;
+    LINK_OR_FAIL(DoPEHdl);
+    old = l->rmc.Keys;
+    keys = ((old | SetKeys) & ~ResKeys) ^ ToggleKeys;
+    l->rmc.Keys = (old & ~l->rmc_keys_en) | (keys & l->rmc_keys_en);
+    l->rmc.NewKeys = l->rmc.Keys & ~old;
+    l->rmc.GoneKeys = old & ~l->rmc.Keys;
+    if (l->rmc.Keys != old)
+        post(l, H_RMC, 0, &l->rmc, sizeof(l->rmc));
+    DONE(NOERROR);
+}
+
+EXPORT int DoPERmcState(void *DoPEHdl, OnRmcEvent *State)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    *State = l->rmc;
+    DONE(NOERROR);
+}
+
+/* ---- analogue outputs ---- */
+
+#define OUTPUT_OR_FAIL(Output) \
+    LINK_OR_FAIL(DoPEHdl); \
+    if (BAD_SENSOR(Output)) \
+        DONE(ERR_PARAMETER)
+
+EXPORT int DoPESetOutput(void *DoPEHdl, int16_t Output, double Value)
+{
+    OUTPUT_OR_FAIL(Output);
+    l->out[Output] = Value;
+    l->last_out = Output;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESetOutChannelOffset(void *DoPEHdl, int16_t Output, double Offset)
+{
+    OUTPUT_OR_FAIL(Output);
+    l->out_offset[Output] = Offset;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPEOfflineActionOutput(void *DoPEHdl, int16_t Output, int16_t Mode, double Value)
+{
+    OUTPUT_OR_FAIL(Output);
+    l->offline_out[Output][0] = Mode;
+    l->offline_out[Output][1] = Value;
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESetOpenLoopCommand(void *DoPEHdl, double Command)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    l->open_loop = Command;
+    DONE(NOERROR);
+}
+
+/* Keeps the output's characteristic: two or three points as the mode says. */
+EXPORT int DoPEMc2Output(void *DoPEHdl, int16_t Mode, int16_t SensorNo, int16_t Output, const double *SensorPoint,
+                         const double *OutputPoint)
+{
+    int n = Mode == 1 ? 2 : Mode == 2 ? 3 : 0;
+    OUTPUT_OR_FAIL(Output);
+    if (Mode < 0 || Mode > 2 || BAD_SENSOR(SensorNo))
+        DONE(ERR_PARAMETER);
+    memset(&l->mc2[Output], 0, sizeof(Mc2OutputDef));
+    l->mc2[Output].Mode = Mode;
+    l->mc2[Output].SensorNo = SensorNo;
+    memcpy(l->mc2[Output].SensorPoint, SensorPoint, n * sizeof(double));
+    memcpy(l->mc2[Output].OutputPoint, OutputPoint, n * sizeof(double));
+    DONE(NOERROR);
+}
+
+EXPORT int DoPECurrentPID(void *DoPEHdl, int16_t Output, int P, int16_t I, int16_t D)
+{
+    OUTPUT_OR_FAIL(Output);
+    l->current_pid[Output][0] = P;
+    l->current_pid[Output][1] = I;
+    l->current_pid[Output][2] = D;
+    DONE(NOERROR);
+}
+
+/* ---- inline commands ---- */
+
+#define PC_CAPACITY 4096
+
+/* Checks that points have rising times. */
+static int bad_points(const PcCmdData *p, int n)
+{
+    int i;
+    if (p == NULL || n < 1)
+        return 1;
+    for (i = 1; i < n; i++)
+        if (p[i].Time < p[i - 1].Time)
+            return 1;
+    return 0;
+}
+
+/* Reads the points of a file: on each line the time, then values; Column (1 = the first value
+   after the time) picks the value. Returns the count, or -1. */
+static int read_points(const char *FileName, int Column, PcCmdData **points)
+{
+    FILE *f;
+    char line[1024];
+    int n = 0, cap = 0;
+    *points = NULL;
+    if (FileName == NULL || Column < 1 || (f = fopen(FileName, "r")) == NULL)
+        return -1;
+    while (fgets(line, sizeof(line), f)) {
+        double v[64];
+        int k = 0;
+        char *p = line, *end;
+        while (k < 64) {
+            while (*p == ' ' || *p == '\t' || *p == ';' || *p == ',')
+                p++;
+            v[k] = strtod(p, &end);
+            if (end == p)
+                break;
+            p = end;
+            k++;
+        }
+        if (k <= Column)
+            continue;
+        if (n == cap) {
+            cap = cap ? 2 * cap : 64;
+            *points = realloc(*points, cap * sizeof(PcCmdData));
+        }
+        (*points)[n].Time = v[0];
+        (*points)[n].StimulationSignal = v[Column];
+        n++;
+    }
+    fclose(f);
+    if (bad_points(*points, n)) {
+        free(*points);
+        *points = NULL;
+        return -1;
+    }
+    return n;
+}
+
+/* Appends points to the link's inline command, starting it unless it runs already. */
+static int pc_cmd(Link *l, int ExecutionMode, int16_t MoveCtrl, int CmdMode, double Offset, double Scale, int Cycles,
+                  int Count, const PcCmdData *Data, int16_t *Tan)
+{
+    int i;
+    double shift = 0;
+    switch (ExecutionMode) {
+    case 2:                                 /* PAUSE */
+        if (l->mv.kind == MV_PCCMD && l->pc_paused < 0)
+            l->pc_paused = link_clock(l, l->t_last);
+        *Tan = ++l->tan;
+        return NOERROR;
+    case 3:                                 /* CONTINUE */
+        if (l->pc_paused >= 0)
+            l->pc_t0 += link_clock(l, l->t_last) - l->pc_paused;
+        l->pc_paused = -1;
+        *Tan = ++l->tan;
+        return NOERROR;
+    case 4:                                 /* TERMINATE */
+        if (l->mv.kind == MV_PCCMD)
+            stop(l);
+        l->npc = 0;
+        l->pc_paused = -1;
+        *Tan = ++l->tan;
+        return NOERROR;
+    }
+    if (ExecutionMode < 0 || ExecutionMode > 1 || BAD_SENSOR(MoveCtrl) || CmdMode < 0 || CmdMode > 2 ||
+        bad_points(Data, Count))
+        return ERR_PARAMETER;
+    if (ExecutionMode == 1 && l->mv.kind == MV_PCCMD && l->npc > 0)
+        shift = l->pc[l->npc - 1].Time;     /* APPEND: the points follow the last one */
+    else
+        l->npc = 0;
+    if (l->npc + Count > PC_CAPACITY)
+        return ERR_PARAMETER;
+    if (l->pc == NULL)
+        l->pc = malloc(PC_CAPACITY * sizeof(PcCmdData));
+    for (i = 0; i < Count; i++) {
+        l->pc[l->npc + i] = Data[i];
+        l->pc[l->npc + i].Time += shift;
+    }
+    l->npc += Count;
+    *Tan = ++l->tan;
+    if (shift == 0) {
+        Cmd c = new_cmd(MV_PCCMD, MoveCtrl, 0, 0);
+        c.tan = *Tan;
+        l->npending = l->next_pending = 0;
+        start(l, &c);
+        l->pc_t0 = link_clock(l, l->t_last);
+        l->pc_paused = -1;
+        l->pc_mode = CmdMode;
+        l->pc_scale = Scale;
+        l->pc_offset = Offset;
+        l->pc_cycles = Cycles > 0 ? Cycles : 1;
+    }
+    return NOERROR;
+}
+
+EXPORT int DoPEPcCmd(void *DoPEHdl, int ExecutionMode, int16_t MoveCtrl, int CmdMode, double SpeedToStart,
+                     double Offset, double Scale, double OffsetCtrl, double FadeInTime, double FadeOutTime, int Cycles,
+                     int Count, const PcCmdData *Data, int16_t *Tan)
+{
+    int err;
+    LINK_OR_FAIL(DoPEHdl);
+    err = pc_cmd(l, ExecutionMode, MoveCtrl, CmdMode, Offset, Scale, Cycles, Count, Data, Tan);
+    DONE(err);
+}
+
+EXPORT int DoPEPcCmdFromFile(void *DoPEHdl, int16_t MoveCtrl, int CmdMode, double SpeedToStart, double OffsetFile,
+                             double Scale, double OffsetCtrl, double FadeInTime, double FadeOutTime, int Cycles,
+                             int Column, const char *FileName, int16_t *Tan)
+{
+    PcCmdData *points;
+    int n = read_points(FileName, Column, &points), err = ERR_PARAMETER;
+    LINK_OR_FAIL(DoPEHdl);
+    if (n > 0)
+        err = pc_cmd(l, 0 /* LAST */, MoveCtrl, CmdMode, OffsetFile, Scale, Cycles, n, points, Tan);
+    free(points);
+    DONE(err);
+}
+
+EXPORT int DoPERdPcCmdInfo(void *DoPEHdl, PcCmdInfo *Info)
+{
+    int used = 0, i;
+    LINK_OR_FAIL(DoPEHdl);
+    memset(Info, 0, sizeof(*Info));
+    if (l->mv.kind == MV_PCCMD) {
+        double te = (l->pc_paused >= 0 ? l->pc_paused : link_clock(l, l->t_last)) - l->pc_t0;
+        for (i = 0; i < l->npc; i++)
+            if (l->pc[i].Time > te)
+                used++;
+    }
+    Info->BufItemsUsed = used;
+    Info->BufItemsFree = PC_CAPACITY - used;
+    Info->PosCtrlTime = l->dev->machine[l->sel].MDef.SystemTime;
+    Info->internPaused = l->pc_paused >= 0 && l->mv.kind == MV_PCCMD;
+    DONE(NOERROR);
+}
+
+/* The command an inline command gives, sampled every SystemTime seconds over all its passes. */
+static int calculate(int CmdMode, double Offset, double Scale, int Cycles, int InCount, const PcCmdData *InData,
+                     double SystemTime, int OutCountMax, int *OutCount, PcCmdData *OutData, FILE *out)
+{
+    double total;
+    int k;
+    if (CmdMode < 0 || CmdMode > 2 || bad_points(InData, InCount) || SystemTime <= 0 || (OutData && OutCountMax < 1))
+        return ERR_PARAMETER;
+    if (Cycles < 1)
+        Cycles = 1;
+    total = InData[InCount - 1].Time * Cycles;
+    for (k = 0; k * SystemTime <= total + 1e-12 && (out || k < OutCountMax); k++) {
+        PcCmdData p;
+        p.Time = k * SystemTime;
+        p.StimulationSignal = pc_at(InData, InCount, CmdMode, Cycles, Scale, Offset, p.Time);
+        if (out)
+            fprintf(out, "%.9g %.9g\n", p.Time, p.StimulationSignal);
+        else
+            OutData[k] = p;
+    }
+    if (OutCount)
+        *OutCount = k;
+    return NOERROR;
+}
+
+EXPORT int DoPECalculatePcCmd(void *DoPEHdl, int ExecutionMode, int CmdMode, double Offset, double Scale,
+                              double OffsetCtrl, double FadeInTime, double FadeOutTime, int Cycles, int InCount,
+                              const PcCmdData *InData, double SystemTime, int OutCountMax, int *OutCount,
+                              PcCmdData *OutData)
+{
+    int err;
+    LINK_OR_FAIL(DoPEHdl);
+    err = calculate(CmdMode, Offset, Scale, Cycles, InCount, InData, SystemTime, OutCountMax, OutCount, OutData, NULL);
+    DONE(err);
+}
+
+EXPORT int DoPECalculatePcCmdFromFile(void *DoPEHdl, int CmdMode, double OffsetFile, double Scale, double OffsetCtrl,
+                                      double FadeInTime, double FadeOutTime, int Cycles, int Column,
+                                      const char *InFileName, double SystemTime, const char *OutFileName)
+{
+    PcCmdData *points;
+    FILE *out;
+    int n = read_points(InFileName, Column, &points), err = ERR_PARAMETER;
+    LINK_OR_FAIL(DoPEHdl);
+    if (n > 0 && OutFileName && (out = fopen(OutFileName, "w")) != NULL) {
+        err = calculate(CmdMode, OffsetFile, Scale, Cycles, n, points, SystemTime, 0, NULL, NULL, out);
+        fclose(out);
+    }
+    free(points);
+    DONE(err);
+}
+
+/* ---- synchronisation of several EDCs ---- */
+
+static void leave_sync(Link *l)
+{
+    int i, j;
+    for (i = 0; i < nsync; i++)
+        if (sync_set[i] == l) {
+            if (i == 0) {                   /* without its master the set ends */
+                nsync = 0;
+                return;
+            }
+            for (j = i; j < nsync - 1; j++)
+                sync_set[j] = sync_set[j + 1];
+            nsync--;
+            return;
+        }
+}
+
+/* Takes the handles as DoPENet passes them, without a count: they are read while they are
+   distinct open links. The first is the master. */
+EXPORT int DoPESynchronizeData(void **DoPEHdl, void **Master)
+{
+    int i, j, n = 0;
+    pthread_mutex_lock(&lock);
+    for (i = 0; i < 32; i++) {
+        Link *l = find_link(DoPEHdl[i]);
+        for (j = 0; l && j < n; j++)
+            if (sync_set[j] == l)
+                l = NULL;
+        if (l == NULL)
+            break;
+        sync_set[n++] = l;
+    }
+    nsync = n;
+    if (n == 0) {
+        pthread_mutex_unlock(&lock);
+        return ERR_HANDLE;
+    }
+    *Master = (void *)sync_set[0]->hdl;
+    pthread_mutex_unlock(&lock);
+    return NOERROR;
+}
+
+EXPORT int DoPESynchronizeSystemMode(void *DoPEHdl, int16_t Mode, double Time)
+{
+    LINK_OR_FAIL(DoPEHdl);
+    if (Mode < 0 || Mode > 2 || Time < 0)
+        DONE(ERR_PARAMETER);
+    DONE(NOERROR);
+}
+
+EXPORT int DoPESynchronizeSystemStart(void *DoPEHdl)
+{
+    LINK_OR_FAIL(DoPEHdl);
     DONE(NOERROR);
 }

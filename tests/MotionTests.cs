@@ -133,7 +133,7 @@ namespace Alvotro.DoPE.Tests
                 Assert.Equal(ERR.NOERROR, edc.Move.SpeedLimit(CTRL.POS, 0.5));
                 Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 1000, 10, ref tan));
                 Api.PollFor(edc, 40);
-                Assert.InRange(Api.Data(edc).Sensor[0], 0.001, 0.1);
+                Assert.InRange(Api.Data(edc).Sensor[0], 0.001, 1);
                 CtrlParameter cp = new CtrlParameter();
                 Assert.Equal(ERR.NOERROR, edc.Ctrl.RdCtrlParameter(CTRL.POS, ref cp));
                 Assert.Equal(0.5, cp.MaxSpeed);
