@@ -125,6 +125,44 @@ namespace Alvotro.DoPE.Tests
         }
 
         [Fact]
+        public void DynCyclesCountCyclesAndTheOtherStopsHalt()
+        {
+            using (Edc edc = Api.Open())
+            {
+                int reached = 0;
+                edc.Eh.OnPosMsgHdlr += (ref OnPosMsg msg, object p) => { reached++; return 0; };
+                short tan = 0;
+                Assert.Equal(ERR.NOERROR, edc.Move.DynCycles(DYN_WAVEFORM.COSINE, false, (DYN_PEAKCTRL)0, CTRL.POS, false, 100, 0, 0.1, 0, 0, 50, 6, 100, 0.5,
+                    (DYN_SWEEP)0, 0, 0, 0, (DYN_SWEEP)0, 0, 0, 0, (DYN_SWEEP)0, 0, 0, 0, (DYN_SUPERPOS)0, 0, 0, (DYN_BIMODAL)0, SENSOR.SENSOR_S, 0, 0, 0, ref tan));
+                Assert.Equal(ERR.NOERROR, edc.Move.PeakCtrl(2));
+                Api.PollUntil(edc, () => reached == 1);
+                Assert.Equal(2, Api.Data(edc).Cycles);
+                Assert.Equal(0.5, Api.Data(edc).Sensor[0], 9);
+                Assert.Equal(ERR.PARAMETER, edc.Move.PeakCtrl(2));
+
+                Assert.Equal(ERR.NOERROR, edc.Move.DefaultAcc(CTRL.POS, 100));
+                Assert.Equal(ERR.NOERROR, edc.Move.SetCtrl(true, ref tan));
+                Assert.Equal(ERR.NOERROR, edc.Move.FMove(MOVE.UP, CTRL.POS, 1, ref tan));
+                Assert.Equal(ERR.NOERROR, edc.Move.HaltW(CTRL.POS, 20, ref tan));
+                Api.PollFor(edc, 50);
+                double stopped = Api.Data(edc).Sensor[0];
+                Assert.InRange(stopped, 0.5 + 0.015, 1.5);
+                Api.PollFor(edc, 10);
+                Assert.Equal(stopped, Api.Data(edc).Sensor[0]);
+
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
+                Assert.Equal(ERR.NOERROR, edc.Move.FMove(MOVE.UP, CTRL.POS, 1, ref tan));
+                Assert.Equal(ERR.NOERROR, edc.Move.EmergencyOff(true));
+                Assert.Equal(0, Api.Data(edc).CtrlState1 & (short)(CTRL1.MOVE | CTRL1.READY));
+                Assert.Equal(ERR.NOERROR, edc.Move.Ext2Ctrl(CTRL.EXTENSION, 0, SENSOR.SENSOR_4, 0, EXT.POSITION, 1, ref tan));
+                Assert.Equal((short)CTRL.EXTENSION, Api.Data(edc).ActiveCtrl);
+                Assert.Equal(ERR.NOERROR, edc.Move.XpCont(CTRL.POS, 1, ref tan));
+                Assert.Equal(ERR.NOERROR, edc.Move.FDPoti(CTRL.POS, 1, SENSOR.SENSOR_5, 0, EXT.POSITION, 1, ref tan));
+                Assert.Equal(ERR.NOERROR, edc.Move.EmergencyMove(false));
+            }
+        }
+
+        [Fact]
         public void SpeedLimitSlowsTheMove()
         {
             using (Edc edc = Api.Open())
