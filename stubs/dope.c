@@ -23,6 +23,7 @@
 
 /* ERR codes, as DoPE.ERR names them */
 #define NOERROR 0
+#define ERR_NOFNC 4
 #define ERR_PARAMETER 7
 #define ERR_NODATA 0x8001
 #define ERR_HANDLE 0x8004
@@ -2237,8 +2238,6 @@ SIGNAL_ENABLE(Grip, grip_en, grip, 1 /* OPEN_ENABLE */)
 SIGNAL_ENABLE(Ext, ext_en, ext, 0)
 SIGNAL_ENABLE(FixedXHead, xhead_en, xhead, 0)
 SIGNAL_ENABLE(HighPressure, hp_en, hp, 0)
-
-#define ERR_NOFNC 4
 
 /* Opens or closes the upper and/or lower one of a pair: bits open_bit << (i) and close_bit << (i). */
 static int16_t open_close(int16_t word, int which, int action, int open_bit, int close_bit)
