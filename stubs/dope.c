@@ -671,6 +671,12 @@ static void update_peaks(Link *l)
     }
 }
 
+/* Output word n, flashing bits on; the simulated input word n is wired to it. */
+static int16_t bit_word(Link *l, int n)
+{
+    return (int16_t)(l->bit_out[n] | l->flash[n]);
+}
+
 static void fill_data(Link *l, Data *d)
 {
     int s, moving = l->mv.kind != MV_NONE;
@@ -679,7 +685,7 @@ static void fill_data(Link *l, Data *d)
         SensorCorrectionTable *t = &l->corr[s];
         d->Sensor[s] = value(l, s);
         if (t->CorrNo > 0)
-            d->Sensor[s] += interpolate(t->S2Value, t->S1Correction, t->CorrNo, value(l, s));
+            d->Sensor[s] += interpolate(t->S2Value, t->S1Correction, t->CorrNo, d->Sensor[s]);
     }
     if (l->stiff.CorrNo > 0)
         d->Sensor[0] -= interpolate(l->stiff.Load, l->stiff.Deformation, l->stiff.CorrNo, d->Sensor[1]);
@@ -701,8 +707,8 @@ static void fill_data(Link *l, Data *d)
                               (l->high_pressure ? CTRL2_HIGH_PRESSURE : 0));
     d->Output = l->out[l->last_out] + l->out_offset[l->last_out];
     for (s = 0; s < 10; s++) {
-        d->BitOut[s] = (int16_t)(l->bit_out[s] | l->flash[s]);
-        d->BitIn[s] = d->BitOut[s];         /* the inputs are wired to the outputs */
+        d->BitOut[s] = bit_word(l, s);
+        d->BitIn[s] = bit_word(l, s);
     }
     d->OutSignals = (int16_t)(l->grip | l->ext | l->xhead | l->hp);
     d->DrvIntfStateOut = (int16_t)(l->bypass ? 0x0400 /* DIOUT.Bypass */ : 0);
@@ -2191,13 +2197,12 @@ EXPORT int DoPEWrBitOutput(void *DoPEHdl, int16_t Connector, int16_t Value)
     DONE(NOERROR);
 }
 
-/* The simulated inputs are wired to the outputs of the same number. */
 EXPORT int DoPERdBitInput(void *DoPEHdl, int16_t Connector, int16_t *Value)
 {
     LINK_OR_FAIL(DoPEHdl);
     if (BAD_WORD(Connector - 1))
         DONE(ERR_PARAMETER);
-    *Value = (int16_t)(l->bit_out[Connector - 1] | l->flash[Connector - 1]);
+    *Value = bit_word(l, Connector - 1);
     DONE(NOERROR);
 }
 
