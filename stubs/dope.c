@@ -93,8 +93,11 @@ typedef struct {
 
 typedef struct {
     int on;
+    int noclear;                    /* CHK_ID.NOCLEAR: stays set when it fires */
+    int armed;                      /* its condition did not hold since it last fired */
     int16_t sensor, mode, action, ctrl, tan;
     double limit, speed, dest;
+    double peak;                    /* PERCENT_MAX/MIN: largest/smallest value since set */
 } Check;
 
 typedef struct {
@@ -104,6 +107,7 @@ typedef struct {
     void *par[NHDLR];
     Msg queue[QLEN];
     int head, count;
+    int lost;                       /* messages counted instead of queued while the queue is full */
     int16_t tan;
 
     /* clock and motion */
@@ -240,8 +244,10 @@ static Link *find_link(void *hdl)
 static void post(Link *l, int kind, int value, const void *body, size_t size)
 {
     Msg *m;
-    if (l->count == QLEN)
+    if (l->count == QLEN) {
+        l->lost++;
         return;
+    }
     m = &l->queue[(l->head + l->count) % QLEN];
     m->kind = kind;
     m->value = value;
@@ -549,11 +555,16 @@ EXPORT int DoPEThreadPollHdlr(void *DoPEHdl)
     }
     advance(l);
     n = l->count;
-    msgs = malloc(sizeof(Msg) * (n ? n : 1));
+    msgs = malloc(sizeof(Msg) * (n + 1));
     for (i = 0; i < n; i++)
         msgs[i] = l->queue[(l->head + i) % QLEN];
     l->head = (l->head + n) % QLEN;
     l->count = 0;
+    if (l->lost) {                          /* OnOverflow follows with the count, which restarts */
+        msgs[n].kind = H_OVERFLOW;
+        msgs[n++].value = l->lost;
+        l->lost = 0;
+    }
     if (l->transmit && l->hdlr[H_DATABLOCK]) {
         block_hdlr = l->hdlr[H_DATABLOCK];
         block_par = l->par[H_DATABLOCK];
@@ -734,9 +745,19 @@ static void post_pos(Link *l, int kind, double clock, int reached)
     post(l, kind, 0, &m, sizeof(m));
 }
 
-/* Starts a command now. */
+/* Starts a command now; while the drive is off it does not run and queues OnRuntimeError. */
 static void start(Link *l, const Cmd *c)
 {
+    if (!l->drive_on) {
+        OnRuntimeError m;
+        memset(&m, 0, sizeof(m));
+        m.ErrorNumber = 201;                /* RTE.DRIVE_OFF */
+        m.Time = link_clock(l, l->t_last);
+        m.Device = (int16_t)c->ctrl;
+        m.usTAN = c->tan;
+        post(l, H_RTE, 0, &m, sizeof(m));
+        return;
+    }
     l->mv = *c;
     l->start = value(l, c->ctrl);
     if (c->lmode == 1)
@@ -747,12 +768,22 @@ static void start(Link *l, const Cmd *c)
     l->active_ctrl = c->ctrl;
 }
 
-/* Issues a motion command: held while a block header is open, else started. */
+/* Issues a motion command: held while a block header is open, else started. A speed not above
+   zero queues OnCommandError instead; its CommandNumber is the command's MV_ kind (Pos, PosExt
+   and Trig 1, FMove 2, Cycle and DynCycles 3, OffsC 4). */
 static int issue(Link *l, Cmd *c, int16_t *Tan)
 {
     if (BAD_SENSOR(c->ctrl))
         return ERR_PARAMETER;
     c->tan = *Tan = ++l->tan;
+    if (!(c->speed > 0) || (c->kind == MV_CYCLE && c->cycles > 0 && !(c->speed1 > 0 && c->speed2 > 0))) {
+        OnCommandError m;
+        m.CommandNumber = (int16_t)c->kind;
+        m.ErrorNumber = 1003;               /* CMD_EERROR.PAR */
+        m.usTAN = c->tan;
+        post(l, H_CMDERR, 0, &m, sizeof(m));
+        return NOERROR;
+    }
     if (l->in_header) {
         if (l->nblock < NBLOCK)
             l->block[l->nblock++] = *c;
@@ -1179,6 +1210,12 @@ EXPORT int DoPEEmergencyOff(void *DoPEHdl, int16_t Status)
 {
     LINK_OR_FAIL(DoPEHdl);
     if (Status) {
+        OnSystemMsg m;
+        memset(&m, 0, sizeof(m));
+        m.MsgNumber = 10011;                /* SYSTEM_MSG.EMERGENCY_OFF */
+        m.Time = link_clock(l, l->t_last);
+        put_name(m.Text, 440, "Emergency off: the drive is off");
+        post(l, H_SYSTEM, 0, &m, sizeof(m));
         stop(l);
         l->drive_on = 0;
     }
@@ -2177,23 +2214,52 @@ EXPORT int DoPERdKeyboardInfo(void *DoPEHdl, KeyboardInfo *Info)
 
 #define BAD_WORD(n) ((n) < 0 || (n) >= 10)
 
+/* The selected machine's IOSignals.SHalt input going active (ENABLED: to 1, ENABLED_INVERTED:
+   to 0) while a move runs halts the move where it is and queues OnIoSHaltMsg. Called after
+   input word n changed from before. */
+static void shalt_input(Link *l, int n, int16_t before)
+{
+    IOSHalt *h = &l->dev->machine[l->sel].IOSignals.SHalt;
+    int bit = 1 << (h->BitNo & 15), active = h->Mode == 2 ? 0 : bit;
+    double speed;
+    OnIoSHaltMsg m;
+    if ((h->Mode != 1 && h->Mode != 2) || h->BitDevice != n || l->mv.kind == MV_NONE ||
+        (before & bit) == active || (bit_word(l, n) & bit) != active)
+        return;
+    memset(&m, 0, sizeof(m));
+    m.Upper = target(l, &speed) > l->raw[l->mv.ctrl];
+    m.Time = link_clock(l, l->t_last);
+    m.Control = (int16_t)l->mv.ctrl;
+    m.Position = value(l, l->mv.ctrl);
+    m.usTAN = l->mv.tan;
+    post(l, H_IOSHALT, 0, &m, sizeof(m));
+    stop(l);
+}
+
+/* SetB's bits set the output, ResB's reset it and end its flashing, FlashB's start flashing. */
 EXPORT int DoPESetBit(void *DoPEHdl, int16_t BitOutputNo, int16_t SetB, int16_t ResB, int16_t FlashB)
 {
+    int16_t before;
     LINK_OR_FAIL(DoPEHdl);
     if (BAD_WORD(BitOutputNo))
         DONE(ERR_PARAMETER);
+    before = bit_word(l, BitOutputNo);
     l->bit_out[BitOutputNo] = (int16_t)((l->bit_out[BitOutputNo] | SetB) & ~ResB);
-    l->flash[BitOutputNo] = FlashB;
+    l->flash[BitOutputNo] = (int16_t)((l->flash[BitOutputNo] | FlashB) & ~ResB);
+    shalt_input(l, BitOutputNo, before);
     DONE(NOERROR);
 }
 
 /* Connectors X1 to X10 carry the output words 0 to 9. */
 EXPORT int DoPEWrBitOutput(void *DoPEHdl, int16_t Connector, int16_t Value)
 {
+    int16_t before;
     LINK_OR_FAIL(DoPEHdl);
     if (BAD_WORD(Connector - 1))
         DONE(ERR_PARAMETER);
+    before = bit_word(l, Connector - 1);
     l->bit_out[Connector - 1] = Value;
+    shalt_input(l, Connector - 1, before);
     DONE(NOERROR);
 }
 
@@ -2513,7 +2579,8 @@ EXPORT int DoPERmcEnable(void *DoPEHdl, int64_t EnableKeys, int64_t EnableLeds)
     DONE(NOERROR);
 }
 
-/* Sets, resets and toggles the enabled keys; a change queues OnRmcEvent. */
+/* Sets, resets and toggles the enabled keys; a change queues OnKeyMsg (no OEM keys here) and
+   OnRmcEvent. */
 EXPORT int DoPERmcKeys(void *DoPEHdl, int64_t SetKeys, int64_t ResKeys, int64_t ToggleKeys)
 {
     int64_t old, keys;
@@ -2523,8 +2590,16 @@ EXPORT int DoPERmcKeys(void *DoPEHdl, int64_t SetKeys, int64_t ResKeys, int64_t 
     l->rmc.Keys = (old & ~l->rmc_keys_en) | (keys & l->rmc_keys_en);
     l->rmc.NewKeys = l->rmc.Keys & ~old;
     l->rmc.GoneKeys = old & ~l->rmc.Keys;
-    if (l->rmc.Keys != old)
+    if (l->rmc.Keys != old) {
+        OnKeyMsg m;
+        memset(&m, 0, sizeof(m));
+        m.Time = link_clock(l, l->t_last);
+        m.Keys = l->rmc.Keys;
+        m.NewKeys = l->rmc.NewKeys;
+        m.GoneKeys = l->rmc.GoneKeys;
+        post(l, H_KEY, 0, &m, sizeof(m));
         post(l, H_RMC, 0, &l->rmc, sizeof(l->rmc));
+    }
     DONE(NOERROR);
 }
 

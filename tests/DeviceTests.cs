@@ -47,6 +47,12 @@ namespace Alvotro.DoPE.Tests
                 Assert.Equal(ERR.NOERROR, edc.Io.SetBit(BOUT.BOUT_1, 0x0F, 0, 0));
                 Assert.Equal(ERR.NOERROR, edc.Io.SetBit(BOUT.BOUT_1, 0x30, 0x03, 0x100));
                 Assert.Equal(0x13C, Api.Data(edc).BitOut[1]);
+                // FlashB's 0 bits keep the flashing; ResB ends it
+                Assert.Equal(ERR.NOERROR, edc.Io.SetBit(BOUT.BOUT_6, 0, 0, 0x0100));
+                Assert.Equal(ERR.NOERROR, edc.Io.SetBit(BOUT.BOUT_6, 0x0001, 0, 0));
+                Assert.Equal(0x0101, Api.Data(edc).BitOut[6]);
+                Assert.Equal(ERR.NOERROR, edc.Io.SetBit(BOUT.BOUT_6, 0, 0x0100, 0));
+                Assert.Equal(0x0001, Api.Data(edc).BitOut[6]);
                 Assert.Equal(ERR.NOERROR, edc.Io.WrBitOutput(CONNECTOR.X3, 0x55));
                 short value = 0;
                 Assert.Equal(ERR.NOERROR, edc.Io.RdBitInput(CONNECTOR.X3, ref value));
@@ -228,6 +234,7 @@ namespace Alvotro.DoPE.Tests
                 edc.Eh.OnPosMsgHdlr += (ref OnPosMsg m, object p) => { reached.Add(m); return 0; };
                 PcCmdData[] points = { new PcCmdData { Time = 0, StimulationSignal = 0 }, new PcCmdData { Time = 0.5, StimulationSignal = 1 } };
                 short tan = 0;
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Ilc.PcCmd(PC_CMD_EXECUTE.LAST, CTRL.POS, PC_CMD_MODE.POS_LINEAR, 1, 0.5, 2, 0, 0, 0, 1, 2, points, ref tan));
                 Api.PollFor(edc, 20);
                 Assert.Equal(ERR.NOERROR, edc.Ilc.PcCmd(PC_CMD_EXECUTE.PAUSE, CTRL.POS, PC_CMD_MODE.POS_LINEAR, 0, 0, 1, 0, 0, 0, 1, 0, null, ref tan));

@@ -36,6 +36,87 @@ namespace Alvotro.DoPE.Tests
         }
 
         [Fact]
+        public void ErrorSystemIoSHaltAndKeyEventsFireOnTheirInput()
+        {
+            using (Edc edc = Api.Open())
+            {
+                List<OnRuntimeError> runtime = new List<OnRuntimeError>();
+                List<OnCommandError> command = new List<OnCommandError>();
+                List<int> overflow = new List<int>();
+                List<OnSystemMsg> system = new List<OnSystemMsg>();
+                List<OnIoSHaltMsg> shalt = new List<OnIoSHaltMsg>();
+                List<OnKeyMsg> keys = new List<OnKeyMsg>();
+                edc.Eh.OnRuntimeErrorHdlr += (ref OnRuntimeError m, object p) => { runtime.Add(m); return 0; };
+                edc.Eh.OnCommandErrorHdlr += (ref OnCommandError m, object p) => { command.Add(m); return 0; };
+                edc.Eh.OnOverflowHdlr += (int lost, object p) => { overflow.Add(lost); return 0; };
+                edc.Eh.OnSystemMsgHdlr += (ref OnSystemMsg m, object p) => { system.Add(m); return 0; };
+                edc.Eh.OnIoSHaltMsgHdlr += (ref OnIoSHaltMsg m, object p) => { shalt.Add(m); return 0; };
+                edc.Eh.OnKeyMsgHdlr += (ref OnKeyMsg m, object p) => { keys.Add(m); return 0; };
+                short tan = 0;
+
+                // the drive is off on a new link: the move runs nothing
+                Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 100, 0.5, ref tan));
+                Api.PollFor(edc, 10);
+                Assert.Equal((RTE.DRIVE_OFF, (short)CTRL.POS, tan), (runtime[0].ErrorNumber, runtime[0].Device, runtime[0].usTAN));
+                Assert.Equal(0, Api.Data(edc).Sensor[0]);
+
+                // a full queue counts the messages past it; OnOverflow follows the queued ones
+                for (int i = 0; i < 300; i++)
+                {
+                    Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 100, 0.5, ref tan));
+                }
+                Assert.Equal(ERR.NOERROR, edc.Eh.ThreadPollHdlr());
+                Assert.Equal(1 + 256, runtime.Count);
+                Assert.Equal(new[] { 44 }, overflow);
+
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
+                Assert.Equal(ERR.NOERROR, edc.Move.FMove(MOVE.UP, CTRL.POS, 0, ref tan));
+                Api.PollFor(edc, 10);
+                Assert.Equal((CMD_EERROR.PAR, (short)2), (Assert.Single(command).ErrorNumber, command[0].CommandNumber));
+                Assert.Equal((tan, 0.0), (command[0].usTAN, Api.Data(edc).Sensor[0]));
+
+                // the selected machine's SHalt input halts a move, on 1 (ENABLED) or on 0 (ENABLED_INVERTED)
+                Machine machine = new Machine(0);
+                Assert.Equal(ERR.NOERROR, edc.Setup.RdMachine(MACHINE_NUMBER.MACHINE_4, ref machine));
+                machine.IOSignals.SHalt = new IOSHalt { Mode = IO_SHALT_MODE.ENABLED, BitDevice = BIN.BIN_2, BitNo = BIT_NUMBER.Bit_3 };
+                Assert.Equal(ERR.NOERROR, edc.Setup.WrMachine(MACHINE_NUMBER.MACHINE_4, machine));
+                Assert.Equal(ERR.NOERROR, edc.Setup.SelMachine(MACHINE_NUMBER.MACHINE_4, new UserScale()));
+                Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 1, 10, ref tan));
+                Api.PollFor(edc, 20);
+                Assert.Equal(ERR.NOERROR, edc.Io.SetBit(BOUT.BOUT_2, 0x0008, 0, 0));
+                double stopped = Api.Data(edc).Sensor[0];
+                Api.PollFor(edc, 20);
+                Assert.Equal((1, CTRL.POS, tan), (shalt[0].Upper, shalt[0].Control, shalt[0].usTAN));
+                Assert.Equal(stopped, shalt[0].Position, 9);
+                Assert.Equal(stopped, Api.Data(edc).Sensor[0]);
+
+                machine.IOSignals.SHalt.Mode = IO_SHALT_MODE.ENABLED_INVERTED;
+                Assert.Equal(ERR.NOERROR, edc.Setup.WrMachine(MACHINE_NUMBER.MACHINE_4, machine));
+                Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 1, -10, ref tan));
+                Assert.Equal(ERR.NOERROR, edc.Io.WrBitOutput(CONNECTOR.X3, 0));
+                Api.PollFor(edc, 10);
+                Assert.Equal((0, tan), (shalt[1].Upper, shalt[1].usTAN));
+
+                machine.IOSignals.SHalt.Mode = IO_SHALT_MODE.OFF;
+                Assert.Equal(ERR.NOERROR, edc.Setup.WrMachine(MACHINE_NUMBER.MACHINE_4, machine));
+                Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 1, 10, ref tan));
+                Assert.Equal(ERR.NOERROR, edc.Io.SetBit(BOUT.BOUT_2, 0x0008, 0, 0));
+                Api.PollFor(edc, 10);
+                Assert.Equal(2, shalt.Count);
+                Assert.True((Api.Data(edc).CtrlState1 & (short)CTRL1.MOVE) != 0);
+
+                Assert.Equal(ERR.NOERROR, edc.Move.EmergencyOff(true));
+                Assert.Equal(ERR.NOERROR, edc.Rmc.Enable(0x0F, 0));
+                Assert.Equal(ERR.NOERROR, edc.Rmc.Keys(0x03, 0, 0));
+                Assert.Equal(ERR.NOERROR, edc.Rmc.Keys(0, 0x01, 0));
+                Api.PollFor(edc, 10);
+                Assert.Equal(SYSTEM_MSG.EMERGENCY_OFF, Assert.Single(system).MsgNumber);
+                Assert.Equal((0x02L, 0L, 0x01L), (keys[1].Keys, keys[1].NewKeys, keys[1].GoneKeys));
+                Assert.Equal(2, keys.Count);
+            }
+        }
+
+        [Fact]
         public void PosReachesItsDestinationAndReportsWithItsTan()
         {
             using (Edc edc = Api.Open())
@@ -68,6 +149,7 @@ namespace Alvotro.DoPE.Tests
                 int reached = 0;
                 edc.Eh.OnPosMsgHdlr += (ref OnPosMsg msg, object p) => { reached++; return 0; };
                 short tan = 0;
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 1, 10, ref tan));
                 Api.PollFor(edc, 30);
                 Assert.True((Api.Data(edc).CtrlState1 & (short)CTRL1.MOVE) != 0);
@@ -103,6 +185,7 @@ namespace Alvotro.DoPE.Tests
                 edc.Eh.OnOffsCMsgHdlr += (ref OnOffsCMsg msg, object p) => { offs.Add(msg); return 0; };
                 short tan = 0;
 
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Move.Trig(CTRL.POS, 100, 1.0, CTRL.POS, 0.4, ref tan));
                 Api.PollUntil(edc, () => pos.Count == 1);
                 Assert.Equal(0.4, Assert.Single(tpos).Position, 9);
@@ -132,6 +215,7 @@ namespace Alvotro.DoPE.Tests
                 int reached = 0;
                 edc.Eh.OnPosMsgHdlr += (ref OnPosMsg msg, object p) => { reached++; return 0; };
                 short tan = 0;
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Move.DynCycles(DYN_WAVEFORM.COSINE, false, (DYN_PEAKCTRL)0, CTRL.POS, false, 100, 0, 0.1, 0, 0, 50, 6, 100, 0.5,
                     (DYN_SWEEP)0, 0, 0, 0, (DYN_SWEEP)0, 0, 0, 0, (DYN_SWEEP)0, 0, 0, 0, (DYN_SUPERPOS)0, 0, 0, (DYN_BIMODAL)0, SENSOR.SENSOR_S, 0, 0, 0, ref tan));
                 Assert.Equal(ERR.NOERROR, edc.Move.PeakCtrl(2));
@@ -168,6 +252,7 @@ namespace Alvotro.DoPE.Tests
             using (Edc edc = Api.Open())
             {
                 short tan = 0;
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Move.SpeedLimit(CTRL.POS, 0.5));
                 Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 1000, 10, ref tan));
                 Api.PollFor(edc, 40);
@@ -207,6 +292,7 @@ namespace Alvotro.DoPE.Tests
                 edc.Eh.OnRefSignalMsgHdlr += (ref OnRefSignalMsg msg, object p) => { refs.Add(msg); return 0; };
                 short tan = 0;
                 double value = 0;
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 1000, 2, ref tan));
                 Api.PollUntil(edc, () => Api.Data(edc).Sensor[0] == 2);
 
@@ -250,6 +336,7 @@ namespace Alvotro.DoPE.Tests
                 edc.Eh.OnPosMsgHdlr += (ref OnPosMsg msg, object p) => { reached.Add(msg); return 0; };
                 short checkTan = 0, tan = 0;
 
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Check.SetCheck(CHK_ID.ID1, SENSOR.SENSOR_S, 1.0, CHK_MODE.ABOVE, ACTION.HALT, CTRL.POS, 0, 0, 0, 0, ref checkTan));
                 Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 100, 5, ref tan));
                 Api.PollUntil(edc, () => checks.Count == 1);
@@ -321,6 +408,7 @@ namespace Alvotro.DoPE.Tests
                 int reached = 0;
                 edc.Eh.OnSftMsgHdlr += (ref OnSftMsg msg, object o) => { sft.Add(msg); return 0; };
                 edc.Eh.OnPosMsgHdlr += (ref OnPosMsg msg, object o) => { reached++; return 0; };
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Ctrl.Sft(CTRL.POS, 1.0, -1.0, REACT.ACTION));
                 Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 100, 5, ref tan));
                 Api.PollUntil(edc, () => sft.Count == 1);
@@ -342,6 +430,7 @@ namespace Alvotro.DoPE.Tests
                 List<OnPosMsg> reached = new List<OnPosMsg>();
                 edc.Eh.OnPosMsgHdlr += (ref OnPosMsg msg, object p) => { reached.Add(msg); return 0; };
                 short first = 0, second = 0, tan = 0;
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Block.Header(1, CMD_MODE.MESSAGE));
                 Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 100, 1, ref first));
                 Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 100, 2, ref second));
@@ -369,6 +458,7 @@ namespace Alvotro.DoPE.Tests
                 int reached = 0;
                 edc.Eh.OnPosMsgHdlr += (ref OnPosMsg msg, object p) => { reached++; return 0; };
                 short tan = 0;
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Cmc.ConfPeakValue(SENSOR.SENSOR_S, SENSOR.SENSOR_5, PEAK_VALUE.MAX));
                 Assert.Equal(ERR.NOERROR, edc.Cmc.ConfPeakValue(SENSOR.SENSOR_S, SENSOR.SENSOR_6, PEAK_VALUE.MIN));
                 Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 100, 1, ref tan));

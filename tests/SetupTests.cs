@@ -21,6 +21,7 @@ namespace Alvotro.DoPE.Tests
                 corr.S2Value[1] = 10;
                 corr.S1Correction[1] = 1;
                 Assert.Equal(ERR.NOERROR, edc.Corr.SetSensorCorrection(SENSOR.SENSOR_S, ref corr));
+                Assert.Equal(ERR.NOERROR, edc.Move.On());
                 Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.POS, 1000, 5, ref tan));
                 Api.PollUntil(edc, () => reached == 1);
                 Assert.Equal(5.5, Api.Data(edc).Sensor[0], 9);
