@@ -672,6 +672,12 @@ static double interpolate(const double *xs, const double *ys, int n, double x);
 static void update_peaks(Link *l)
 {
     int a;
+    for (a = 0; a < NCHECK; a++) {
+        Check *c = &l->check[a];
+        double v = value(l, c->sensor);
+        if (c->on && ((c->mode == 2 && v > c->peak) || (c->mode == 3 && v < c->peak)))
+            c->peak = v;
+    }
     for (a = 0; a < NSEN; a++) {
         double v;
         if (l->peak_mode[a] == 0)
@@ -827,7 +833,10 @@ static void fire_check(Link *l, int k, double clock)
     m.SensorNo = c->sensor;
     m.usTAN = c->tan;
     post(l, H_CHECK, 0, &m, sizeof(m));
-    c->on = 0;
+    if (c->noclear)
+        c->armed = 0;
+    else
+        c->on = 0;
     memset(&cmd, 0, sizeof(cmd));
     cmd.ctrl = cmd.dctrl = c->ctrl;
     cmd.speed = c->speed;
@@ -865,19 +874,42 @@ static int check_holds(Link *l, Check *c)
     switch (c->mode) {
     case 0: return v < c->limit;                  /* BELOW */
     case 1: return v > c->limit;                  /* ABOVE */
+    case 2: return c->peak > 0 && v <= c->peak * c->limit / 100;  /* PERCENT_MAX */
+    case 3: return c->peak < 0 && v >= c->peak * c->limit / 100;  /* PERCENT_MIN */
     case 4: return fabs(v) > c->limit;            /* ABS_MAX */
     case 5: return fabs(v) < c->limit;            /* ABS_MIN */
     default: return 0;
     }
 }
 
-/* Checks and limit values that hold now. */
+/* The value at which a check comes true while its sensor moves, and the way the sensor must
+   move to get there (1 up, -1 down); 0 when no such value exists. */
+static int check_level(const Check *c, double *level)
+{
+    *level = c->mode < 2 ? c->limit : c->peak * c->limit / 100;
+    switch (c->mode) {
+    case 0: return -1;                            /* BELOW */
+    case 1: return 1;                             /* ABOVE */
+    case 2: return c->peak > 0 ? -1 : 0;          /* PERCENT_MAX: back down from the peak */
+    case 3: return c->peak < 0 ? 1 : 0;           /* PERCENT_MIN: back up from the peak */
+    default: return 0;
+    }
+}
+
+/* Checks and limit values that hold now. A check fires when its condition comes true; one kept
+   by NOCLEAR fires again once the condition has ceased and comes true anew. */
 static void eval_levels(Link *l, double clock)
 {
     int k, s;
-    for (k = 0; k < NCHECK; k++)
-        if (l->check[k].on && check_holds(l, &l->check[k]))
+    for (k = 0; k < NCHECK; k++) {
+        Check *c = &l->check[k];
+        if (!c->on)
+            continue;
+        if (!check_holds(l, c))
+            c->armed = 1;
+        else if (c->armed)
             fire_check(l, k, clock);
+    }
     for (s = 0; s < NSEN; s++) {
         double v = value(l, s);
         int16_t bit = (int16_t)(1 << s);
@@ -1076,9 +1108,10 @@ static void advance(Link *l)
         }
         for (i = 0; i < NCHECK; i++) {
             Check *ck = &l->check[i];
-            if (!ck->on || ck->sensor != s || ck->mode > 1 || (ck->mode == 1) != (dir > 0))
+            double level;
+            if (!ck->on || !ck->armed || ck->sensor != s || check_level(ck, &level) != (dir > 0 ? 1 : -1))
                 continue;
-            te = time_to(x, dir, speed, to_raw(l, s, ck->limit));
+            te = time_to(x, dir, speed, to_raw(l, s, level));
             if (te < tt) {
                 tt = te;
                 ev = EV_CHECK;
@@ -1563,11 +1596,14 @@ EXPORT int DoPESetCheck(void *DoPEHdl, int16_t CheckId, int16_t SensorNo, double
                         int16_t Ctrl, double Acc, double Speed, double Dec, double Destination, int16_t *Tan)
 {
     Check *c;
+    int k = (uint16_t)CheckId & 0x7FFF;     /* CHK_ID.NOCLEAR is bit 15 */
     LINK_OR_FAIL(DoPEHdl);
-    if (CheckId < 0 || CheckId >= NCHECK || BAD_SENSOR(SensorNo) || BAD_SENSOR(Ctrl))
+    if (k >= NCHECK || BAD_SENSOR(SensorNo) || BAD_SENSOR(Ctrl))
         DONE(ERR_PARAMETER);
-    c = &l->check[CheckId];
-    c->on = 1;
+    c = &l->check[k];
+    c->on = c->armed = 1;
+    c->noclear = ((uint16_t)CheckId & 0x8000) != 0;
+    c->peak = value(l, SensorNo);
     c->sensor = SensorNo;
     c->limit = Limit;
     c->mode = Mode;

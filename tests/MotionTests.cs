@@ -362,6 +362,31 @@ namespace Alvotro.DoPE.Tests
                 Assert.Equal(checkTan, reached[1].usTAN);
                 Assert.Equal(0.5, Api.Data(edc).Sensor[0], 9);
 
+                void MoveLoadTo(double destination)
+                {
+                    Assert.Equal(ERR.NOERROR, edc.Move.Pos(CTRL.LOAD, 100, destination, ref tan));
+                    Api.PollUntil(edc, () => reached[reached.Count - 1].usTAN == tan);
+                }
+
+                // PERCENT_MAX fires when the sensor falls back to Limit % of its peak since set
+                Assert.Equal(ERR.NOERROR, edc.Check.SetCheck(CHK_ID.ID3, SENSOR.SENSOR_F, 50, CHK_MODE.PERCENT_MAX, ACTION.NOACTION, CTRL.LOAD, 0, 0, 0, 0, ref checkTan));
+                MoveLoadTo(2);
+                Assert.Equal(2, checks.Count);
+                MoveLoadTo(0);
+                Assert.Equal((CHK_ID.ID3, 1.0), (checks[2].CheckId, Math.Round(checks[2].Position, 9)));
+
+                // NOCLEAR keeps the check set: it fires on each new crossing until ClrCheck
+                Assert.Equal(ERR.NOERROR, edc.Check.SetCheck(CHK_ID.ID4 | CHK_ID.NOCLEAR, SENSOR.SENSOR_F, 0.5, CHK_MODE.ABOVE, ACTION.NOACTION, CTRL.LOAD, 0, 0, 0, 0, ref checkTan));
+                MoveLoadTo(1);
+                MoveLoadTo(0);
+                MoveLoadTo(1);
+                Assert.Equal(5, checks.Count);
+                Assert.Equal(ERR.NOERROR, edc.Check.ClrCheck(CHK_ID.ID4));
+                MoveLoadTo(0);
+                MoveLoadTo(1);
+                Assert.Equal(5, checks.Count);
+                Assert.Equal(CHK_ID.ID4, checks[4].CheckId);
+
                 Assert.Equal(ERR.NOERROR, edc.Check.SetCheckLimit(SENSOR.SENSOR_S, 0.4, 0.3, -0.3, -0.4));
                 Assert.Equal(1, Api.Data(edc).UpperLimits & 1);
                 Assert.Equal(ERR.NOERROR, edc.Check.ClrCheckLimit());
