@@ -868,20 +868,6 @@ static void fire_check(Link *l, int k, double clock)
     }
 }
 
-static int check_holds(Link *l, Check *c)
-{
-    double v = value(l, c->sensor);
-    switch (c->mode) {
-    case 0: return v < c->limit;                  /* BELOW */
-    case 1: return v > c->limit;                  /* ABOVE */
-    case 2: return c->peak > 0 && v <= c->peak * c->limit / 100;  /* PERCENT_MAX */
-    case 3: return c->peak < 0 && v >= c->peak * c->limit / 100;  /* PERCENT_MIN */
-    case 4: return fabs(v) > c->limit;            /* ABS_MAX */
-    case 5: return fabs(v) < c->limit;            /* ABS_MIN */
-    default: return 0;
-    }
-}
-
 /* The value at which a check comes true while its sensor moves, and the way the sensor must
    move to get there (1 up, -1 down); 0 when no such value exists. */
 static int check_level(const Check *c, double *level)
@@ -892,6 +878,21 @@ static int check_level(const Check *c, double *level)
     case 1: return 1;                             /* ABOVE */
     case 2: return c->peak > 0 ? -1 : 0;          /* PERCENT_MAX: back down from the peak */
     case 3: return c->peak < 0 ? 1 : 0;           /* PERCENT_MIN: back up from the peak */
+    default: return 0;
+    }
+}
+
+static int check_holds(Link *l, Check *c)
+{
+    double v = value(l, c->sensor), level;
+    int way = check_level(c, &level);
+    switch (c->mode) {
+    case 0: return v < c->limit;                  /* BELOW */
+    case 1: return v > c->limit;                  /* ABOVE */
+    case 2: return way < 0 && v <= level;         /* PERCENT_MAX */
+    case 3: return way > 0 && v >= level;         /* PERCENT_MIN */
+    case 4: return fabs(v) > c->limit;            /* ABS_MAX */
+    case 5: return fabs(v) < c->limit;            /* ABS_MIN */
     default: return 0;
     }
 }
