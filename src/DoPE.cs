@@ -1702,7 +1702,7 @@ namespace Alvotro.DoPE
                     ODef[index].Mc2Output.OutputPoint = new double[MC2OUT_MAX];
                 }
                 BDef = new BitDef[MAX.BIT];
-                this.IOSignals = new IOSignals();
+                this.IOSignals = new IOSignals(0);
                 this.MainMenu = new MainMenu[MAX_MAIN_MENU];
                 // Only the first menu entry starts visible; the others keep the zero flag and read
                 // as hidden.

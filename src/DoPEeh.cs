@@ -867,8 +867,9 @@ namespace Alvotro.DoPE
         {
             // With no subscriber the native side gets 0. Otherwise it gets the return value of the
             // last handler in the invocation list.
-            if (_OnLineHdlr != null)
-                return _OnLineHdlr(State, OnLineParameter);
+            DoPE.OnLineHdlr OnLineHandler = _OnLineHdlr;
+            if (OnLineHandler != null)
+                return OnLineHandler(State, OnLineParameter);
             else
                 return 0;
         }
@@ -881,7 +882,8 @@ namespace Alvotro.DoPE
         {
             // The block is copied only when someone has subscribed. With no handler it is not read
             // at all, and 0 is returned.
-            if (_OnDataBlockHdlr != null)
+            DoPE.OnDataBlockHdlr OnDataBlockHandler = _OnDataBlockHdlr;
+            if (OnDataBlockHandler != null)
             {
                 DoPE.OnDataBlock OnDataBlock = new DoPE.OnDataBlock(internalData.nData);
                 OnDataBlock.DoPError = internalData.DoPError;
@@ -906,7 +908,7 @@ namespace Alvotro.DoPE
 
                 // The block is passed by ref, so a handler may replace the local copy. Such a
                 // replacement is not written back to internalData.
-                return _OnDataBlockHdlr(ref OnDataBlock, OnDataBlockParameter);
+                return OnDataBlockHandler(ref OnDataBlock, OnDataBlockParameter);
             }
             else
                 return 0;
@@ -918,16 +920,18 @@ namespace Alvotro.DoPE
         /// </summary>
         private int OnCommandErrorCallbackFired(IntPtr DoPEHdl, ref DoPE.OnCommandError OnCommandError, IntPtr Parameter)
         {
-            if (_OnCommandErrorHdlr != null)
-                return _OnCommandErrorHdlr(ref OnCommandError, OnCommandErrorParameter);
+            DoPE.OnCommandErrorHdlr OnCommandErrorHandler = _OnCommandErrorHdlr;
+            if (OnCommandErrorHandler != null)
+                return OnCommandErrorHandler(ref OnCommandError, OnCommandErrorParameter);
             else
                 return 0;
         }
 
         private int OnPosMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnPosMsg OnPosMsg, IntPtr Parameter)
         {
-            if (_OnPosMsgHdlr != null)
-                return _OnPosMsgHdlr(ref OnPosMsg, OnPosMsgParameter);
+            DoPE.OnPosMsgHdlr OnPosMsgHandler = _OnPosMsgHdlr;
+            if (OnPosMsgHandler != null)
+                return OnPosMsgHandler(ref OnPosMsg, OnPosMsgParameter);
             else
                 return 0;
         }
@@ -938,80 +942,90 @@ namespace Alvotro.DoPE
         /// </summary>
         private int OnTPosMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnPosMsg OnPosMsg, IntPtr Parameter)
         {
-            if (_OnTPosMsgHdlr != null)
-                return _OnTPosMsgHdlr(ref OnPosMsg, OnTPosMsgParameter);
+            DoPE.OnTPosMsgHdlr OnTPosMsgHandler = _OnTPosMsgHdlr;
+            if (OnTPosMsgHandler != null)
+                return OnTPosMsgHandler(ref OnPosMsg, OnTPosMsgParameter);
             else
                 return 0;
         }
 
         private int OnLPosMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnPosMsg OnPosMsg, IntPtr Parameter)
         {
-            if (_OnLPosMsgHdlr != null)
-                return _OnLPosMsgHdlr(ref OnPosMsg, OnLPosMsgParameter);
+            DoPE.OnLPosMsgHdlr OnLPosMsgHandler = _OnLPosMsgHdlr;
+            if (OnLPosMsgHandler != null)
+                return OnLPosMsgHandler(ref OnPosMsg, OnLPosMsgParameter);
             else
                 return 0;
         }
 
         private int OnSftMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnSftMsg OnSftMsg, IntPtr Parameter)
         {
-            if (_OnSftMsgHdlr != null)
-                return _OnSftMsgHdlr(ref OnSftMsg, OnSftMsgParameter);
+            DoPE.OnSftMsgHdlr OnSftMsgHandler = _OnSftMsgHdlr;
+            if (OnSftMsgHandler != null)
+                return OnSftMsgHandler(ref OnSftMsg, OnSftMsgParameter);
             else
                 return 0;
         }
 
         private int OnOffsCMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnOffsCMsg OnOffsCMsg, IntPtr Parameter)
         {
-            if (_OnOffsCMsgHdlr != null)
-                return _OnOffsCMsgHdlr(ref OnOffsCMsg, OnOffsCMsgParameter);
+            DoPE.OnOffsCMsgHdlr OnOffsCMsgHandler = _OnOffsCMsgHdlr;
+            if (OnOffsCMsgHandler != null)
+                return OnOffsCMsgHandler(ref OnOffsCMsg, OnOffsCMsgParameter);
             else
                 return 0;
         }
 
         private int OnCheckMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnCheckMsg OnCheckMsg, IntPtr Parameter)
         {
-            if (_OnCheckMsgHdlr != null)
-                return _OnCheckMsgHdlr(ref OnCheckMsg, OnCheckMsgParameter);
+            DoPE.OnCheckMsgHdlr OnCheckMsgHandler = _OnCheckMsgHdlr;
+            if (OnCheckMsgHandler != null)
+                return OnCheckMsgHandler(ref OnCheckMsg, OnCheckMsgParameter);
             else
                 return 0;
         }
 
         private int OnRefSignalMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnRefSignalMsg OnRefSignalMsg, IntPtr Parameter)
         {
-            if (_OnRefSignalMsgHdlr != null)
-                return _OnRefSignalMsgHdlr(ref OnRefSignalMsg, OnRefSignalMsgParameter);
+            DoPE.OnRefSignalMsgHdlr OnRefSignalMsgHandler = _OnRefSignalMsgHdlr;
+            if (OnRefSignalMsgHandler != null)
+                return OnRefSignalMsgHandler(ref OnRefSignalMsg, OnRefSignalMsgParameter);
             else
                 return 0;
         }
 
         private int OnSensorMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnSensorMsg OnSensorMsg, IntPtr Parameter)
         {
-            if (_OnSensorMsgHdlr != null)
-                return _OnSensorMsgHdlr(ref OnSensorMsg, OnSensorMsgParameter);
+            DoPE.OnSensorMsgHdlr OnSensorMsgHandler = _OnSensorMsgHdlr;
+            if (OnSensorMsgHandler != null)
+                return OnSensorMsgHandler(ref OnSensorMsg, OnSensorMsgParameter);
             else
                 return 0;
         }
 
         private int OnIoSHaltMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnIoSHaltMsg OnIoSHaltMsg, IntPtr Parameter)
         {
-            if (_OnIoSHaltMsgHdlr != null)
-                return _OnIoSHaltMsgHdlr(ref OnIoSHaltMsg, OnIoSHaltMsgParameter);
+            DoPE.OnIoSHaltMsgHdlr OnIoSHaltMsgHandler = _OnIoSHaltMsgHdlr;
+            if (OnIoSHaltMsgHandler != null)
+                return OnIoSHaltMsgHandler(ref OnIoSHaltMsg, OnIoSHaltMsgParameter);
             else
                 return 0;
         }
 
         private int OnKeyMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnKeyMsg OnKeyMsg, IntPtr Parameter)
         {
-            if (_OnKeyMsgHdlr != null)
-                return _OnKeyMsgHdlr(ref OnKeyMsg, OnKeyMsgParameter);
+            DoPE.OnKeyMsgHdlr OnKeyMsgHandler = _OnKeyMsgHdlr;
+            if (OnKeyMsgHandler != null)
+                return OnKeyMsgHandler(ref OnKeyMsg, OnKeyMsgParameter);
             else
                 return 0;
         }
 
         private int OnRuntimeErrorCallbackFired(IntPtr DoPEHdl, ref DoPE.OnRuntimeError OnRuntimeError, IntPtr Parameter)
         {
-            if (_OnRuntimeErrorHdlr != null)
-                return _OnRuntimeErrorHdlr(ref OnRuntimeError, OnRuntimeErrorParameter);
+            DoPE.OnRuntimeErrorHdlr OnRuntimeErrorHandler = _OnRuntimeErrorHdlr;
+            if (OnRuntimeErrorHandler != null)
+                return OnRuntimeErrorHandler(ref OnRuntimeError, OnRuntimeErrorParameter);
             else
                 return 0;
         }
@@ -1021,32 +1035,36 @@ namespace Alvotro.DoPE
         /// </summary>
         private int OnOverflowCallbackFired(IntPtr DoPEHdl, int OnOverflow, IntPtr Parameter)
         {
-            if (_OnOverflowHdlr != null)
-                return _OnOverflowHdlr(OnOverflow, OnOverflowParameter);
+            DoPE.OnOverflowHdlr OnOverflowHandler = _OnOverflowHdlr;
+            if (OnOverflowHandler != null)
+                return OnOverflowHandler(OnOverflow, OnOverflowParameter);
             else
                 return 0;
         }
 
         private int OnSystemMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnSystemMsg OnSystemMsg, IntPtr Parameter)
         {
-            if (_OnSystemMsgHdlr != null)
-                return _OnSystemMsgHdlr(ref OnSystemMsg, OnSystemMsgParameter);
+            DoPE.OnSystemMsgHdlr OnSystemMsgHandler = _OnSystemMsgHdlr;
+            if (OnSystemMsgHandler != null)
+                return OnSystemMsgHandler(ref OnSystemMsg, OnSystemMsgParameter);
             else
                 return 0;
         }
 
         private int OnDebugMsgCallbackFired(IntPtr DoPEHdl, ref DoPE.OnDebugMsg OnDebugMsg, IntPtr Parameter)
         {
-            if (_OnDebugMsgHdlr != null)
-                return _OnDebugMsgHdlr(ref OnDebugMsg, OnDebugMsgParameter);
+            DoPE.OnDebugMsgHdlr OnDebugMsgHandler = _OnDebugMsgHdlr;
+            if (OnDebugMsgHandler != null)
+                return OnDebugMsgHandler(ref OnDebugMsg, OnDebugMsgParameter);
             else
                 return 0;
         }
 
         private int OnRmcEventCallbackFired(IntPtr DoPEHdl, ref DoPE.OnRmcEvent OnRmcEvent, IntPtr Parameter)
         {
-            if (_OnRmcEventHdlr != null)
-                return _OnRmcEventHdlr(ref OnRmcEvent, OnRmcEventParameter);
+            DoPE.OnRmcEventHdlr OnRmcEventHandler = _OnRmcEventHdlr;
+            if (OnRmcEventHandler != null)
+                return OnRmcEventHandler(ref OnRmcEvent, OnRmcEventParameter);
             else
                 return 0;
         }

@@ -114,6 +114,8 @@ namespace Alvotro.DoPE
         /// <param name="OutputPoint">Aktuelle Druckregler-OutputPositionen</param>
         public DoPE.ERR Mc2Output(DoPE.MC2OUT_MODE  Mode, DoPE.SENSOR SensorNo, DoPE.OUT Output,double[] SensorPoint,double[] OutputPoint)
         {
+            IntPtr pSensorPointList = IntPtr.Zero;
+            IntPtr pOutputPointList = IntPtr.Zero;
             try
             {
     
@@ -122,10 +124,10 @@ namespace Alvotro.DoPE
                     // values. A shorter OutputPoint, an empty SensorPoint or a null array throws
                     // here and the method returns ERR.INTERNAL.
                     int SizeofDouble = Marshal.SizeOf(SensorPoint[0])*SensorPoint.Length;
-                    IntPtr pSensorPointList = Marshal.AllocHGlobal(SizeofDouble);
+                    pSensorPointList = Marshal.AllocHGlobal(SizeofDouble);
                     Marshal.Copy(SensorPoint, 0, pSensorPointList, SensorPoint.Length);
 
-                    IntPtr pOutputPointList = Marshal.AllocHGlobal(SizeofDouble);
+                    pOutputPointList = Marshal.AllocHGlobal(SizeofDouble);
                     Marshal.Copy(OutputPoint, 0, pOutputPointList, SensorPoint.Length);
 
                     return (DoPE.ERR) DoPE.InternalMc2Output(Edc.DoPEHdl, (short)Mode, (short)SensorNo, (short)Output, pSensorPointList, pOutputPointList);
@@ -133,6 +135,13 @@ namespace Alvotro.DoPE
             catch (Exception)
             {
                 return DoPE.ERR.INTERNAL;
+            }
+            finally
+            {
+                // Both buffers are released after the call, or after a throw; FreeHGlobal skips a
+                // buffer that was never taken (zero).
+                Marshal.FreeHGlobal(pSensorPointList);
+                Marshal.FreeHGlobal(pOutputPointList);
             }
         }
 

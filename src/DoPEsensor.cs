@@ -183,10 +183,13 @@ namespace Alvotro.DoPE
                 // Always a 128-byte buffer. The constructor argument is ignored.
                 InternalSensorUserData myInternalSensorUserData = new InternalSensorUserData(0);
                 
-                // The length asked of the driver is the caller's array length, or 128 when the
-                // array is null. A null array then throws in Array.Copy, so the result is
-                // ERR.INTERNAL even though the read ran.
-                DoPE.ERR ret = (DoPE.ERR)InternalRdSensorUserData(Edc.DoPEHdl, (short)Connector, ref myInternalSensorUserData,SenUsrData == null ? 128 : SenUsrData.Length);
+                // The length asked of the driver is the caller's array length, at most 128, or
+                // 128 when the array is null. A null array is then replaced by a 128-byte one.
+                DoPE.ERR ret = (DoPE.ERR)InternalRdSensorUserData(Edc.DoPEHdl, (short)Connector, ref myInternalSensorUserData,SenUsrData == null ? 128 : Math.Min(SenUsrData.Length, 128));
+                if (SenUsrData == null)
+                {
+                    SenUsrData = new byte[128];
+                }
                 // Copies the smaller of the two lengths. A 64-byte array receives the first 64
                 // bytes. A 200-byte array receives 128 bytes, and its remaining 72 bytes are left
                 // as they were.
@@ -240,9 +243,13 @@ namespace Alvotro.DoPE
             {
                 InternalSensorUserData myInternalSensorUserData = new InternalSensorUserData(0);
 
-                // Always requests 128 bytes, and the whole buffer is then copied. SenUsrData must
-                // hold at least 128 bytes, otherwise ERR.INTERNAL is returned after the read.
+                // Always requests 128 bytes, and the whole buffer is then copied. A null array, or
+                // one shorter than 128 bytes, is first replaced by a 128-byte one.
                 DoPE.ERR ret = (DoPE.ERR)InternalRdSenUserData(Edc.DoPEHdl, (short)SensorNo, ref myInternalSensorUserData, 128);
+                if (SenUsrData == null || SenUsrData.Length < 128)
+                {
+                    SenUsrData = new byte[128];
+                }
                 myInternalSensorUserData.Data.CopyTo(SenUsrData, 0);
 
                 return ret;

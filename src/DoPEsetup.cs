@@ -229,9 +229,12 @@ namespace Alvotro.DoPE
                 // The bool is mapped to 1 or 0 for the native int.
                 DoPE.ERR ret=(DoPE.ERR)InternalDoPEReInitializeEnable(Edc.DoPEHdl, Enable==true ? 1 : 0, ref  myinternalReInitializeData);
 
-                // All 32768 bytes are copied into the caller's array, which is not replaced. A
-                // shorter or null array throws here, so ERR.INTERNAL is returned even though the
-                // native call already ran.
+                // All 32768 bytes are copied into the caller's array. A shorter or null array is
+                // first replaced by one of 32768 bytes, so the data reaches the caller.
+                if (ReInitData == null || ReInitData.Length < myinternalReInitializeData.Data.Length)
+                {
+                    ReInitData = new byte[myinternalReInitializeData.Data.Length];
+                }
                 myinternalReInitializeData.Data.CopyTo(ReInitData, 0);
 
                 return ret;

@@ -116,7 +116,8 @@ namespace Alvotro.DoPE
         /// </summary>
         private int DoPEOnSynchronizeDataCallbackFired(ref InternalOnSynchronizeData internalData, IntPtr Parameter)
         {		
-		if (DoPEOnSynchronizeDataHdlr != null)
+		OnSynchronizeDataHdlr OnSynchronizeDataHandler = DoPEOnSynchronizeDataHdlr;
+		if (OnSynchronizeDataHandler != null)
 		{
 			OnSynchronizeData onSynchronizeData = new OnSynchronizeData();
 			
@@ -140,7 +141,7 @@ namespace Alvotro.DoPE
                 i = new IntPtr((long)i + DataSize);
             }
           
-			int Ret = DoPEOnSynchronizeDataHdlr(ref onSynchronizeData, DoPEOnSynchronizeDataParameter);
+			int Ret = OnSynchronizeDataHandler(ref onSynchronizeData, DoPEOnSynchronizeDataParameter);
 			return Ret;
 		}
 		return 0;
@@ -152,10 +153,11 @@ namespace Alvotro.DoPE
         /// </summary>
         private int DoPEOnSynchronizeDataOverflowCallbackFired(IntPtr Parameter)
         {		
-		if (DoPEOnSynchronizeDataOverflowHdlr != null)
+		OnSynchronizeDataOverflowHdlr OnSynchronizeDataOverflowHandler = DoPEOnSynchronizeDataOverflowHdlr;
+		if (OnSynchronizeDataOverflowHandler != null)
 		{
 
-			int Ret = DoPEOnSynchronizeDataOverflowHdlr(DoPEOnSynchronizeDataOverflowParameter);
+			int Ret = OnSynchronizeDataOverflowHandler(DoPEOnSynchronizeDataOverflowParameter);
 			return Ret;
 		}
 		return 0;

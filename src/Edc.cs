@@ -242,10 +242,11 @@ namespace Alvotro.DoPE
                         _OpenLinkInfo.Internal.DoPEHdl = IntPtr.Zero;
                         _OpenLinkInfo = null;
                     }
-                    else
+                    else if (disposing)
                     {
                         // _Disposed stays false and GC.SuppressFinalize is not reached, so a later
-                        // Dispose call or the finalizer tries the close again.
+                        // Dispose call or the finalizer tries the close again. The finalizer throws
+                        // nothing, since an exception there would end the process.
                         throw (new DoPEException("Edc: Dispose failed!", ret));
                     }
                 }

@@ -54,6 +54,9 @@ namespace Alvotro.DoPE.Tests
                 Machine back = new Machine(0);
                 Assert.Equal(ERR.NOERROR, edc.Setup.RdMachine(MACHINE_NUMBER.MACHINE_3, ref back));
                 Assert.Equal((5000.0, 50.0, 7.0), (back.MDef.LoadMax, back.SDef[1].NominalValue, back.CSDefHigh[2].PosP));
+                Assert.Equal(ERR.NOERROR, edc.Setup.WrMachine(MACHINE_NUMBER.MACHINE_6, new Machine(0)));
+                Assert.Equal(ERR.NOERROR, edc.Setup.RdMachine(MACHINE_NUMBER.MACHINE_6, ref back));
+                Assert.All(back.IOSignals.Key, key => Assert.Equal(KEY.NONE, key.KeyCode));
                 Assert.Equal(ERR.PARAMETER, edc.Setup.RdMachine((MACHINE_NUMBER)9, ref back));
 
                 GeneralData general = new GeneralData();
@@ -128,6 +131,8 @@ namespace Alvotro.DoPE.Tests
 
                 byte[] none = null;
                 Assert.Equal(ERR.PARAMETER, edc.Setup.ReInitialize(ref none));
+                Assert.Equal(ERR.NOERROR, edc.Setup.ReInitializeEnable(true, ref none));
+                Assert.Equal(ERR.NOERROR, edc.Setup.ReInitialize(ref none));
                 byte[] empty = new byte[16];
                 Assert.Equal(ERR.PARAMETER, edc.Setup.ReInitialize(ref empty));
             }
@@ -228,6 +233,12 @@ namespace Alvotro.DoPE.Tests
                 byte[] shorter = new byte[4];
                 Assert.Equal(ERR.NOERROR, edc.Sensor.RdSensorUserData(CONNECTOR.X2, ref shorter));
                 Assert.Equal(written[..4], shorter);
+                byte[] longer = new byte[SenUsrDataLen + 72];
+                Assert.Equal(ERR.NOERROR, edc.Sensor.RdSensorUserData(CONNECTOR.X2, ref longer));
+                Assert.Equal(written, longer[..10]);
+                byte[] none = null;
+                Assert.Equal(ERR.NOERROR, edc.Sensor.RdSensorUserData(CONNECTOR.X2, ref none));
+                Assert.Equal(written, none[..10]);
                 Assert.Equal(ERR.PARAMETER, edc.Sensor.WrSensorUserData(CONNECTOR.X2, null));
                 Assert.Equal(ERR.INTERNAL, edc.Sensor.WrSensorUserData(CONNECTOR.X2, new byte[SenUsrDataLen + 1]));
 
@@ -237,6 +248,9 @@ namespace Alvotro.DoPE.Tests
                 byte[] sensorBack = new byte[SenUsrDataLen];
                 Assert.Equal(ERR.NOERROR, edc.Sensor.RdSenUserData(SENSOR.SENSOR_E, ref sensorBack));
                 Assert.Equal(99, sensorBack[127]);
+                byte[] sensorNone = null;
+                Assert.Equal(ERR.NOERROR, edc.Sensor.RdSenUserData(SENSOR.SENSOR_E, ref sensorNone));
+                Assert.Equal(99, sensorNone[127]);
 
                 byte type = 0;
                 Assert.Equal(ERR.NOERROR, edc.Sensor.SetSsiGenericSignalType(ref type, SSI_CODE.GRAY, 24));
