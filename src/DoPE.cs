@@ -1722,9 +1722,10 @@ namespace Alvotro.DoPE
             {
                 // StreamWriter(string) creates the file or overwrites an existing one and writes
                 // UTF-8.
-                TextWriter writer = new StreamWriter(filename);
-                SerializerObj.Serialize(writer, machine);
-                writer.Close();
+                using (TextWriter writer = new StreamWriter(filename))
+                {
+                    SerializerObj.Serialize(writer, machine);
+                }
             }
 
             public Machine DeSerializeObject(string filename)
@@ -1733,7 +1734,8 @@ namespace Alvotro.DoPE
                 TextReader reader = new StreamReader(filename);
                 // Prohibiting DTDs and clearing the resolver means the reader processes no
                 // document type definition and fetches no external resources while loading.
-                var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+                // CloseInput closes the file with the XML reader, also when loading throws.
+                var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null, CloseInput = true };
                 using (var xmlReader = XmlReader.Create(reader, settings))
                 {
                     // Array lengths come from the XML content, not from the SizeConst values, and

@@ -94,6 +94,7 @@ namespace Alvotro.DoPE
             EdcList UniqueEdc = DeleteEdcCopies(EdcList);
             IntPtr ptr = ToPointer(UniqueEdc);
             DoPE.ERR ret = (DoPE.ERR)DoPE.InternalCloseAll(UniqueEdc.Count, ptr);
+            Marshal.FreeHGlobal(ptr);
             if (ret == DoPE.ERR.NOERROR)
             {
                 // Walks the original list, duplicates included, so every Edc that shared a closed

@@ -185,13 +185,19 @@ namespace Alvotro.DoPE
                     // Pinning keeps the array from moving while the native call receives a
                     // reference to its first element.
                     GCHandle Pin = GCHandle.Alloc(Handles, GCHandleType.Pinned);
-                    // An empty list makes Handles[0] throw IndexOutOfRangeException, which the
-                    // catch below turns into ERR.INTERNAL.
-                    R = (ERR)InternalSynchronizeData(ref Handles[0], ref FirstEdc);
-                    // MasterEdc stays null when the handle returned by the DLL matches no EDC in
-                    // the list.
-                    MasterEdc = GetEdcMatchingToHandle(ListEdc, FirstEdc);
-                    Pin.Free();
+                    try
+                    {
+                        // An empty list makes Handles[0] throw IndexOutOfRangeException, which the
+                        // catch below turns into ERR.INTERNAL after the pin is freed.
+                        R = (ERR)InternalSynchronizeData(ref Handles[0], ref FirstEdc);
+                        // MasterEdc stays null when the handle returned by the DLL matches no EDC in
+                        // the list.
+                        MasterEdc = GetEdcMatchingToHandle(ListEdc, FirstEdc);
+                    }
+                    finally
+                    {
+                        Pin.Free();
+                    }
                 }
                 catch (Exception)
                 {

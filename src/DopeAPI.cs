@@ -204,6 +204,7 @@ namespace Alvotro.DoPE
         ***/
         public ERR CalculatePcCmd(PC_CMD_EXECUTE ExecutionMode, PC_CMD_MODE CmdMode, double Offset, double Scale, double OffsetCtrl, double FadeInTime, double FadeOutTime, int Cycles, int InCount, PcCmdData[] InData, double SystemTime, int OutCountMax, ref int OutCount, ref PcCmdData[] OutData)
         {
+            IntPtr IntPtr = IntPtr.Zero;
             try
             {
                 // A zero capacity is rejected before any unmanaged memory is taken, so the native
@@ -216,7 +217,7 @@ namespace Alvotro.DoPE
                 // One unmanaged block holds OutCountMax records back to back. For example, if Size
                 // were 40 bytes and OutCountMax 50, the block is 2000 bytes and record i starts at
                 // byte i * 40.
-                IntPtr IntPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(Size * OutCountMax);
+                IntPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(Size * OutCountMax);
 
                 // OutCountMax tells the native call how many records the block can hold. OutCount
                 // comes back as the number it actually wrote.
@@ -244,9 +245,6 @@ namespace Alvotro.DoPE
 
                 }
 
-                // The block can only be released after the loop, because every PtrToStructure
-                // above reads from it.
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(IntPtr);
                 // The native result is returned even though records were already copied, so
                 // callers must check it before using OutData.
                 return Err;
@@ -256,6 +254,12 @@ namespace Alvotro.DoPE
                 // Any exception lands here as ERR.INTERNAL, including a too-short OutData or an
                 // OutOfMemoryException from AllocHGlobal.
                 return ERR.INTERNAL;
+            }
+            finally
+            {
+                // The block can only be released after the loop, because every PtrToStructure
+                // above reads from it. It is released after a throw as well; zero is skipped.
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(IntPtr);
             }
         }
 
@@ -392,6 +396,7 @@ namespace Alvotro.DoPE
 	    ***/
         public ERR RdKeyboardInfo(ref KeyboardInfo[] Info)
         {
+            IntPtr IntPtr = IntPtr.Zero;
             try
             {
                 // Marshaled size of one KeyboardInfo, used as the stride through the native
@@ -399,7 +404,7 @@ namespace Alvotro.DoPE
                 int Size = System.Runtime.InteropServices.Marshal.SizeOf(typeof(KeyboardInfo));
                 // Room for exactly four records, matching the fixed loop count below. For example,
                 // a 16-byte record gives a 64-byte buffer.
-                IntPtr IntPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(Size * 4);
+                IntPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(Size * 4);
 
                 // The native call gets only a raw pointer and no length, so the four-record size
                 // is the whole contract between the two sides.
@@ -422,14 +427,18 @@ namespace Alvotro.DoPE
 
                 }
 
-                // The free comes after the loop because the reads above use this memory.
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(IntPtr);
                 return Err;
             }
             catch (Exception ex)
             {
                 // A null Info, or one shorter than four elements, also ends here.
                 return ERR.INTERNAL;
+            }
+            finally
+            {
+                // The free comes after the loop because the reads above use this memory. It is
+                // released after a throw as well; zero is skipped.
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(IntPtr);
             }
         }
 
