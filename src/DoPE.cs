@@ -3452,7 +3452,7 @@ namespace Alvotro.DoPE
         }
 
         public delegate int OnOffsCMsgHdlr(ref OnOffsCMsg OnOffsCMsg, object Parameter);
-        public delegate int OnOverflowHdlr(int OnRuntimeError, object Parameter);
+        public delegate int OnOverflowHdlr(int OnMessageLost, object Parameter);
         public delegate int OnPosMsgHdlr(ref OnPosMsg OnPosMsg, object Parameter);
 
         [StructLayout(LayoutKind.Sequential, Pack = 8)]

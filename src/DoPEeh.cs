@@ -892,7 +892,7 @@ namespace Alvotro.DoPE
 
                 // Records are read back to back at this stride, which is the marshaled size of
                 // DoPE.OnData.
-                int cnt = Marshal.SizeOf(typeof(DoPE.OnData));
+                int DataSize = Marshal.SizeOf(typeof(DoPE.OnData));
                 IntPtr curr = internalData.Data;
 
                 // Exactly nData records are copied. With nData of 0 or less the loop does not run,
@@ -903,7 +903,7 @@ namespace Alvotro.DoPE
                     // The address is advanced with 64-bit arithmetic so the pointer math also
                     // holds in a 64-bit process. Example: with a 40-byte record and nData = 3,
                     // reads start at Data, Data + 40 and Data + 80.
-                    curr = new IntPtr(curr.ToInt64() + cnt);
+                    curr = new IntPtr(curr.ToInt64() + DataSize);
                 }
 
                 // The block is passed by ref, so a handler may replace the local copy. Such a
@@ -1033,11 +1033,11 @@ namespace Alvotro.DoPE
         /// <summary>
         /// Overflow arrives as a plain int by value rather than as a struct.
         /// </summary>
-        private int OnOverflowCallbackFired(IntPtr DoPEHdl, int OnOverflow, IntPtr Parameter)
+        private int OnOverflowCallbackFired(IntPtr DoPEHdl, int OnMessageLost, IntPtr Parameter)
         {
             DoPE.OnOverflowHdlr OnOverflowHandler = _OnOverflowHdlr;
             if (OnOverflowHandler != null)
-                return OnOverflowHandler(OnOverflow, OnOverflowParameter);
+                return OnOverflowHandler(OnMessageLost, OnOverflowParameter);
             else
                 return 0;
         }

@@ -123,11 +123,11 @@ namespace Alvotro.DoPE
                     // points take 32 bytes. OutputPoint must hold at least SensorPoint.Length
                     // values. A shorter OutputPoint, an empty SensorPoint or a null array throws
                     // here and the method returns ERR.INTERNAL.
-                    int SizeofDouble = Marshal.SizeOf(SensorPoint[0])*SensorPoint.Length;
-                    pSensorPointList = Marshal.AllocHGlobal(SizeofDouble);
+                    int SizeofPointList = Marshal.SizeOf(SensorPoint[0])*SensorPoint.Length;
+                    pSensorPointList = Marshal.AllocHGlobal(SizeofPointList);
                     Marshal.Copy(SensorPoint, 0, pSensorPointList, SensorPoint.Length);
 
-                    pOutputPointList = Marshal.AllocHGlobal(SizeofDouble);
+                    pOutputPointList = Marshal.AllocHGlobal(SizeofPointList);
                     Marshal.Copy(OutputPoint, 0, pOutputPointList, SensorPoint.Length);
 
                     return (DoPE.ERR) DoPE.InternalMc2Output(Edc.DoPEHdl, (short)Mode, (short)SensorNo, (short)Output, pSensorPointList, pOutputPointList);

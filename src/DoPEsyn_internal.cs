@@ -84,12 +84,12 @@ namespace Alvotro.DoPE
         /// </summary>
         private nint[] CopyHandlesIntoArray(EdcList ListEdc)
         {
-            nint[] Array = new nint[ListEdc.Count];
+            nint[] Handles = new nint[ListEdc.Count];
             for (int i = 0; i < ListEdc.Count; i++)
             {
-                Array[i] = (ListEdc[i]).DoPEHdl;
+                Handles[i] = (ListEdc[i]).DoPEHdl;
             }
-            return Array;
+            return Handles;
         }
 
 
@@ -99,11 +99,11 @@ namespace Alvotro.DoPE
         /// </summary>
         private Edc GetEdcMatchingToHandle(EdcList ListEdc, IntPtr DoPEHdl)
         {
-            foreach (Edc Iterator in ListEdc)
+            foreach (Edc edc in ListEdc)
             {
-                if (Iterator.DoPEHdl == DoPEHdl)
+                if (edc.DoPEHdl == DoPEHdl)
                 {
-                    return Iterator;
+                    return edc;
                 }
             }
             return null;
@@ -131,14 +131,14 @@ namespace Alvotro.DoPE
 			
 			// marshal the unmanaged array into a managed array
             Int32 DataSize = Marshal.SizeOf(typeof(LinkData));
-            IntPtr i = internalData.Sample;
-            int j;
-            for (j = 0; j < internalData.nData; j++)
+            IntPtr curr = internalData.Sample;
+            int i;
+            for (i = 0; i < internalData.nData; i++)
             {
-                onSynchronizeData.Sample[j] = (LinkData)Marshal.PtrToStructure(i, typeof(LinkData));
+                onSynchronizeData.Sample[i] = (LinkData)Marshal.PtrToStructure(curr, typeof(LinkData));
                 // The pointer steps by the marshaled struct size. For example, with a size of 24
                 // bytes, element 2 is read at Sample + 48.
-                i = new IntPtr((long)i + DataSize);
+                curr = new IntPtr((long)curr + DataSize);
             }
           
 			int Ret = OnSynchronizeDataHandler(ref onSynchronizeData, DoPEOnSynchronizeDataParameter);

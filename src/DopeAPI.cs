@@ -204,7 +204,7 @@ namespace Alvotro.DoPE
         ***/
         public ERR CalculatePcCmd(PC_CMD_EXECUTE ExecutionMode, PC_CMD_MODE CmdMode, double Offset, double Scale, double OffsetCtrl, double FadeInTime, double FadeOutTime, int Cycles, int InCount, PcCmdData[] InData, double SystemTime, int OutCountMax, ref int OutCount, ref PcCmdData[] OutData)
         {
-            IntPtr IntPtr = IntPtr.Zero;
+            IntPtr pOutData = IntPtr.Zero;
             try
             {
                 // A zero capacity is rejected before any unmanaged memory is taken, so the native
@@ -217,15 +217,15 @@ namespace Alvotro.DoPE
                 // One unmanaged block holds OutCountMax records back to back. For example, if Size
                 // were 40 bytes and OutCountMax 50, the block is 2000 bytes and record i starts at
                 // byte i * 40.
-                IntPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(Size * OutCountMax);
+                pOutData = System.Runtime.InteropServices.Marshal.AllocHGlobal(Size * OutCountMax);
 
                 // OutCountMax tells the native call how many records the block can hold. OutCount
                 // comes back as the number it actually wrote.
-                ERR Err = (ERR)InternalCalculatePcCmd(Edc.DoPEHdl, ExecutionMode, CmdMode, Offset, Scale, OffsetCtrl, FadeInTime, FadeOutTime, Cycles, InCount, InData, SystemTime, OutCountMax, ref OutCount, IntPtr);
+                ERR Err = (ERR)InternalCalculatePcCmd(Edc.DoPEHdl, ExecutionMode, CmdMode, Offset, Scale, OffsetCtrl, FadeInTime, FadeOutTime, Cycles, InCount, InData, SystemTime, OutCountMax, ref OutCount, pOutData);
 
-                // Source walks the block while IntPtr keeps the start address that FreeHGlobal
+                // Source walks the block while pOutData keeps the start address that FreeHGlobal
                 // needs.
-                IntPtr Source = IntPtr;
+                IntPtr Source = pOutData;
                 // Records are copied whatever Err holds, using the OutCount the native call left.
                 // OutData is never reallocated here, so the caller must pass an array with at
                 // least OutCount elements. A shorter or null array makes the copy throw, and the
@@ -259,7 +259,7 @@ namespace Alvotro.DoPE
             {
                 // The block can only be released after the loop, because every PtrToStructure
                 // above reads from it. It is released after a throw as well; zero is skipped.
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(IntPtr);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pOutData);
             }
         }
 
@@ -396,7 +396,7 @@ namespace Alvotro.DoPE
 	    ***/
         public ERR RdKeyboardInfo(ref KeyboardInfo[] Info)
         {
-            IntPtr IntPtr = IntPtr.Zero;
+            IntPtr pInfo = IntPtr.Zero;
             try
             {
                 // Marshaled size of one KeyboardInfo, used as the stride through the native
@@ -404,15 +404,15 @@ namespace Alvotro.DoPE
                 int Size = System.Runtime.InteropServices.Marshal.SizeOf(typeof(KeyboardInfo));
                 // Room for exactly four records, matching the fixed loop count below. For example,
                 // a 16-byte record gives a 64-byte buffer.
-                IntPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(Size * 4);
+                pInfo = System.Runtime.InteropServices.Marshal.AllocHGlobal(Size * 4);
 
                 // The native call gets only a raw pointer and no length, so the four-record size
                 // is the whole contract between the two sides.
-                ERR Err = (ERR)InternalRdKeyboardInfo(Edc.DoPEHdl, IntPtr);
+                ERR Err = (ERR)InternalRdKeyboardInfo(Edc.DoPEHdl, pInfo);
 
-                // Source advances through the records while IntPtr keeps the start address for
+                // Source advances through the records while pInfo keeps the start address for
                 // FreeHGlobal.
-                IntPtr Source = IntPtr;
+                IntPtr Source = pInfo;
                 // All four entries are copied whatever Err holds and however many keyboards are
                 // connected. Info must have at least four elements, otherwise the copy throws and
                 // ERR.INTERNAL is returned.
@@ -438,7 +438,7 @@ namespace Alvotro.DoPE
             {
                 // The free comes after the loop because the reads above use this memory. It is
                 // released after a throw as well; zero is skipped.
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(IntPtr);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pInfo);
             }
         }
 
