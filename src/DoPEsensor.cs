@@ -185,10 +185,10 @@ namespace Alvotro.DoPE
                 
                 // The length asked of the driver is the caller's array length, at most 128, or
                 // 128 when the array is null. A null array is then replaced by a 128-byte one.
-                DoPE.ERR ret = (DoPE.ERR)InternalRdSensorUserData(Edc.DoPEHdl, (short)Connector, ref myInternalSensorUserData,SenUsrData == null ? 128 : Math.Min(SenUsrData.Length, 128));
+                DoPE.ERR ret = (DoPE.ERR)InternalRdSensorUserData(Edc.DoPEHdl, (short)Connector, ref myInternalSensorUserData,SenUsrData == null ? DoPE.SenUsrDataLen : Math.Min(SenUsrData.Length, DoPE.SenUsrDataLen));
                 if (SenUsrData == null)
                 {
-                    SenUsrData = new byte[128];
+                    SenUsrData = new byte[DoPE.SenUsrDataLen];
                 }
                 // Copies the smaller of the two lengths. A 64-byte array receives the first 64
                 // bytes. A 200-byte array receives 128 bytes, and its remaining 72 bytes are left
@@ -245,10 +245,10 @@ namespace Alvotro.DoPE
 
                 // Always requests 128 bytes, and the whole buffer is then copied. A null array, or
                 // one shorter than 128 bytes, is first replaced by a 128-byte one.
-                DoPE.ERR ret = (DoPE.ERR)InternalRdSenUserData(Edc.DoPEHdl, (short)SensorNo, ref myInternalSensorUserData, 128);
-                if (SenUsrData == null || SenUsrData.Length < 128)
+                DoPE.ERR ret = (DoPE.ERR)InternalRdSenUserData(Edc.DoPEHdl, (short)SensorNo, ref myInternalSensorUserData, DoPE.SenUsrDataLen);
+                if (SenUsrData == null || SenUsrData.Length < DoPE.SenUsrDataLen)
                 {
-                    SenUsrData = new byte[128];
+                    SenUsrData = new byte[DoPE.SenUsrDataLen];
                 }
                 myInternalSensorUserData.Data.CopyTo(SenUsrData, 0);
 
@@ -279,7 +279,7 @@ namespace Alvotro.DoPE
 
                 // Always sends a length of 128, with shorter input padded by zeros, and goes
                 // through the Sync entry point.
-                return (DoPE.ERR)InternalWrSenUserDataSync(Edc.DoPEHdl, (short)SensorNo, ref myInternalSensorUserData, 128);
+                return (DoPE.ERR)InternalWrSenUserDataSync(Edc.DoPEHdl, (short)SensorNo, ref myInternalSensorUserData, DoPE.SenUsrDataLen);
             }
             catch (Exception)
             {
@@ -318,7 +318,7 @@ namespace Alvotro.DoPE
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
         internal struct InternalSensorUserData
         {
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128, ArraySubType = UnmanagedType.U1)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = DoPE.SenUsrDataLen, ArraySubType = UnmanagedType.U1)]
             internal byte[] Data;
             /// <summary>
             /// The parameter value is unused. This constructor allocates Data, whereas
@@ -326,7 +326,7 @@ namespace Alvotro.DoPE
             /// </summary>
             public InternalSensorUserData(int i)
             {
-                this.Data= new byte[128];
+                this.Data= new byte[DoPE.SenUsrDataLen];
             }
         }
 

@@ -20,7 +20,7 @@ namespace Alvotro.DoPE
             /// <summary>
             /// Pack = 1 and SizeConst 32768 give the driver a plain 32768-byte block.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32768, ArraySubType = UnmanagedType.U1)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = DoPE.ReInitializeDataLen, ArraySubType = UnmanagedType.U1)]
             internal byte[] Data;
             /// <summary>
             /// The argument is ignored. Only this constructor allocates Data; the default struct
@@ -28,7 +28,7 @@ namespace Alvotro.DoPE
             /// </summary>
             public internalReInitializeData(int i)
             {
-                this.Data = new byte[32768];
+                this.Data = new byte[DoPE.ReInitializeDataLen];
             }
         }
 

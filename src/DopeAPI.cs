@@ -404,7 +404,7 @@ namespace Alvotro.DoPE
                 int Size = System.Runtime.InteropServices.Marshal.SizeOf(typeof(KeyboardInfo));
                 // Room for exactly four records, matching the fixed loop count below. For example,
                 // a 16-byte record gives a 64-byte buffer.
-                pInfo = System.Runtime.InteropServices.Marshal.AllocHGlobal(Size * 4);
+                pInfo = System.Runtime.InteropServices.Marshal.AllocHGlobal(Size * MAX.KEYBOARDS);
 
                 // The native call gets only a raw pointer and no length, so the four-record size
                 // is the whole contract between the two sides.
@@ -416,7 +416,7 @@ namespace Alvotro.DoPE
                 // All four entries are copied whatever Err holds and however many keyboards are
                 // connected. Info must have at least four elements, otherwise the copy throws and
                 // ERR.INTERNAL is returned.
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < MAX.KEYBOARDS; i++)
                 {
 
                     // Each element is a fresh managed copy, so Info stays usable after the buffer

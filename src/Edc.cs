@@ -89,7 +89,7 @@ namespace Alvotro.DoPE
         /// Creates an EDC object and calls the QuickOpen function of the DoPE.API which is using reasonable defaults.
         /// </summary>
         public Edc(OpenBy OpenMode, int Id)
-            : this(OpenMode, Id, 100, 100, 10000, null)
+            : this(OpenMode, Id, DoPE.RcvBuffers, DoPE.XmitBuffers, DoPE.DataBuffers, null)
         {
         }
 

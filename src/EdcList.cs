@@ -46,7 +46,7 @@ namespace Alvotro.DoPE
         /// Fills in a new list passed by reference.
         /// </summary>
         public EdcList(int MaximumNumberOfEdcs)
-            : this(100, 100, 10000, MaximumNumberOfEdcs)
+            : this(DoPE.RcvBuffers, DoPE.XmitBuffers, DoPE.DataBuffers, MaximumNumberOfEdcs)
         {
         }
 
