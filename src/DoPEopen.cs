@@ -35,8 +35,7 @@ namespace Alvotro.DoPE
         {
             int SizeofInternalOpenLinkInfo = Marshal.SizeOf(typeof(DoPE.InternalOpenLinkInfo));
 
-            IntPtr plist;
-            plist = Marshal.AllocHGlobal(SizeofInternalOpenLinkInfo * ListEdc.Count);
+            IntPtr plist = Marshal.AllocHGlobal(SizeofInternalOpenLinkInfo * ListEdc.Count);
 
             IntPtr p = plist;
             for (int i = 0; i < ListEdc.Count; i++)
@@ -77,8 +76,7 @@ namespace Alvotro.DoPE
             int InfoTableValidEntries = 0;
             
             int SizeofInternalOpenLinkInfo = Marshal.SizeOf(typeof(DoPE.InternalOpenLinkInfo));
-            IntPtr pOpenLinkInfoList;
-            pOpenLinkInfoList = Marshal.AllocHGlobal(SizeofInternalOpenLinkInfo * InfoTableMaxEntries);
+            IntPtr pOpenLinkInfoList = Marshal.AllocHGlobal(SizeofInternalOpenLinkInfo * InfoTableMaxEntries);
 
             DoPE.ERR ret = (DoPE.ERR)DoPE.InternalOpenAll(RcvBuffers, XmitBuffers, DataBuffers, DoPE.APIVERSION, Reserved, InfoTableMaxEntries, ref InfoTableValidEntries, pOpenLinkInfoList);
 

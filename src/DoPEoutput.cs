@@ -97,7 +97,7 @@ namespace Alvotro.DoPE
         {
             try
             {
-                return ((DoPE.ERR)DoPE.InternalSetOpenLoopCommand(Edc.DoPEHdl, Command));
+                return (DoPE.ERR)DoPE.InternalSetOpenLoopCommand(Edc.DoPEHdl, Command);
             }
             catch (Exception)
             {

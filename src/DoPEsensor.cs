@@ -301,8 +301,8 @@ namespace Alvotro.DoPE
                 short RdKey = 0;
                 DoPE.ERR ret= (DoPE.ERR)DoPE.InternalRdSensorConKey(Edc.DoPEHdl, (short)Connector, ref RdConn, ref RdKey);
                 // Any non-zero value from the driver counts as true.
-                Connected = !(RdConn == 0);
-                KeyPressed = !(RdKey == 0);
+                Connected = RdConn != 0;
+                KeyPressed = RdKey != 0;
                 return ret;
             }
             catch (Exception)

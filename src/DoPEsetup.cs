@@ -227,7 +227,7 @@ namespace Alvotro.DoPE
                 internalReInitializeData myinternalReInitializeData=new internalReInitializeData(0);
 
                 // The bool is mapped to 1 or 0 for the native int.
-                DoPE.ERR ret=(DoPE.ERR)InternalDoPEReInitializeEnable(Edc.DoPEHdl, Enable==true ? 1 : 0, ref  myinternalReInitializeData);
+                DoPE.ERR ret=(DoPE.ERR)InternalDoPEReInitializeEnable(Edc.DoPEHdl, Enable ? 1 : 0, ref  myinternalReInitializeData);
 
                 // All 32768 bytes are copied into the caller's array. A shorter or null array is
                 // first replaced by one of 32768 bytes, so the data reaches the caller.
@@ -263,8 +263,7 @@ namespace Alvotro.DoPE
                 // throws and returns ERR.INTERNAL before the driver is called. The bytes from
                 // ReInitializeEnable are meant to be passed back here unchanged.
                 ReInitData.CopyTo(myinternalReInitializeData.Data,0);
-                DoPE.ERR ret= (DoPE.ERR)InternalDoPEReInitialize(Edc.DoPEHdl, ref myinternalReInitializeData);
-                return ret;
+                return (DoPE.ERR)InternalDoPEReInitialize(Edc.DoPEHdl, ref myinternalReInitializeData);
             }
             catch (Exception)
             {

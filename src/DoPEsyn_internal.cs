@@ -87,7 +87,7 @@ namespace Alvotro.DoPE
             nint[] Handles = new nint[ListEdc.Count];
             for (int i = 0; i < ListEdc.Count; i++)
             {
-                Handles[i] = (ListEdc[i]).DoPEHdl;
+                Handles[i] = ListEdc[i].DoPEHdl;
             }
             return Handles;
         }
@@ -132,8 +132,7 @@ namespace Alvotro.DoPE
 			// marshal the unmanaged array into a managed array
             Int32 DataSize = Marshal.SizeOf(typeof(LinkData));
             IntPtr curr = internalData.Sample;
-            int i;
-            for (i = 0; i < internalData.nData; i++)
+            for (int i = 0; i < internalData.nData; i++)
             {
                 onSynchronizeData.Sample[i] = (LinkData)Marshal.PtrToStructure(curr, typeof(LinkData));
                 // The pointer steps by the marshaled struct size. For example, with a size of 24
@@ -141,8 +140,7 @@ namespace Alvotro.DoPE
                 curr = new IntPtr((long)curr + DataSize);
             }
           
-			int Ret = OnSynchronizeDataHandler(ref onSynchronizeData, DoPEOnSynchronizeDataParameter);
-			return Ret;
+			return OnSynchronizeDataHandler(ref onSynchronizeData, DoPEOnSynchronizeDataParameter);
 		}
 		return 0;
         }
@@ -157,8 +155,7 @@ namespace Alvotro.DoPE
 		if (OnSynchronizeDataOverflowHandler != null)
 		{
 
-			int Ret = OnSynchronizeDataOverflowHandler(DoPEOnSynchronizeDataOverflowParameter);
-			return Ret;
+			return OnSynchronizeDataOverflowHandler(DoPEOnSynchronizeDataOverflowParameter);
 		}
 		return 0;
         }

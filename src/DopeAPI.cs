@@ -10,7 +10,7 @@ namespace Alvotro.DoPE
     {
 
         // Properties
-        public string ErrorMessage => this.Message.ToString();
+        public string ErrorMessage => this.Message;
 
 
 
@@ -93,7 +93,6 @@ namespace Alvotro.DoPE
             // The constructor is internal, so only this assembly creates these wrappers and binds
             // them to an Edc.
             this.Edc = myEdc;
-            return;
         }
 
         /** <summary>Read inline command dynamic info</summary>
@@ -313,7 +312,6 @@ namespace Alvotro.DoPE
         internal DoPEinfo(Edc myEdc)
         {
             this.Edc = myEdc;
-            return;
         }
 
         /** <summary>Reads DoPE version information</summary>
@@ -459,7 +457,6 @@ namespace Alvotro.DoPE
         internal DoPEio(Edc myEdc)
         {
             this.Edc = myEdc;
-            return;
         }
 
         /** <summary>Sets, resets and flashes a standard or OEM output bits</summary>
@@ -628,7 +625,6 @@ namespace Alvotro.DoPE
         internal DoPEiosignal(Edc myEdc)
         {
             this.Edc = myEdc;
-            return;
         }
 
         /** <summary>Enables or disables internal signal handling for the jawGrip</summary>
@@ -795,7 +791,6 @@ namespace Alvotro.DoPE
         internal DoPEkey(Edc myEdc)
         {
             this.Edc = myEdc;
-            return;
         }
 
         /** <summary>Reads the number of external keyboards</summary>
@@ -856,7 +851,7 @@ namespace Alvotro.DoPE
                 // disabled.
                 ERR Result = (ERR)InternalRdKeyShiftState(Edc.DoPEHdl, ref Value);
                 // Any nonzero value counts as enabled, not only 1.
-                Enabled = Value == 0 ? false : true;
+                Enabled = Value != 0;
                 // Enabled is assigned before Result is returned, so it is set even when Result
                 // reports an error.
                 return Result;
@@ -948,7 +943,7 @@ namespace Alvotro.DoPE
                 // No handle is used. The test works only on the Keys and OemKeys values passed in,
                 // so fill them first, for example with CurrentKeys. Any nonzero native result
                 // counts as pressed.
-                return InternalKeyPressed((int)KeyCode, Keys, OemKeys) == 0 ? false : true;
+                return InternalKeyPressed((int)KeyCode, Keys, OemKeys) != 0;
             }
             catch (Exception ex)
             {
@@ -1041,7 +1036,6 @@ namespace Alvotro.DoPE
         internal DoPEmove(Edc myEdc)
         {
             this.Edc = myEdc;
-            return;
         }
 
         /** <summary>Enables drive units</summary>

@@ -290,7 +290,7 @@ namespace Alvotro.DoPE
                 }
                 // IntPtr.ToInt32 throws OverflowException in a 64-bit process when the handle
                 // value does not fit in 32 bits.
-                return ((IntPtr)DoPEHdl).ToInt32();
+                return DoPEHdl.ToInt32();
             }
         }
 

@@ -68,8 +68,7 @@ namespace Alvotro.DoPE
             if (Err != ERR.NOERROR)
             {
                 // defect occured: Throw a DoPEException
-                string msg = string.Format( "Cannot open EDC-devices");
-                throw new DoPEException(msg , Err);
+                throw new DoPEException("Cannot open EDC-devices", Err);
             }
         }
 
@@ -130,8 +129,7 @@ namespace Alvotro.DoPE
         /// </summary>
         internal bool Contains(Edc Edc)
         {
-            bool Ret = _ListEdc.Contains(Edc);
-            return Ret;
+            return _ListEdc.Contains(Edc);
         }
 
         #endregion Stability tests
