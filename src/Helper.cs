@@ -34,7 +34,7 @@ namespace Alvotro.DoPE
             {
                 return false;
             }
-            // Call to a function in MSCVRT.DLL is ~ 10x faster than iterating byte by byte in a managed loop
+            // Call to a function in msvcrt.dll is ~ 10x faster than iterating byte by byte in a managed loop
             return memcmp(b1, b2, new UIntPtr((UInt32)b1.Length)) == 0;
         }
 
